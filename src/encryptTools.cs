@@ -196,7 +196,7 @@ namespace dranovex
 
 
 
-                String _encode_string = dranovex.base64.EncodeBase64(_str, encode: "utf-8");//转一次base64
+                String _encode_string = dranovex.base64.EncodeBase64(_str, code: "utf-8");//转一次base64
 
 
 
@@ -348,7 +348,7 @@ namespace dranovex
                 _sb.Append("#");
                 //额外参数的处理
                 _extend = _extend == null ? "" : _extend.Trim();
-                _sb.Append(dranovex.base64.EncodeBase64(_extend,encode: "utf-8"));//转一次base64
+                _sb.Append(dranovex.base64.EncodeBase64(_extend,code: "utf-8"));//转一次base64
 
                 _sb.Append("-1.0.0");
 
@@ -859,7 +859,7 @@ namespace dranovex
             {
 
                 String _decodestr = Encoding.UTF8.GetString(chunk);
-                String _out = dranovex.base64.DecodeBase64(_decodestr, encode: "utf-8");
+                String _out = dranovex.base64.DecodeBase64(_decodestr, code: "utf-8");
                 _out = _out == null ? "" : _out;
                 _out = _out.Replace('\\', '/');
                 _out = _out.Replace("\\/", "/");

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Reflection;
-using dranovex.datas;
 using System.Linq.Expressions;
 using dranovex;
 

@@ -129,9 +129,9 @@ namespace dranovex.log
             path = path.Replace("/", @"\");
 
             _flag = _flag == null ? "" : _flag.Trim();
-            dranovex.file.file_tool.create_more_folder(path);
+            dranovex.file_tool.create_more_folder(path);
 
-            path = path + dranovex.other.time_tool.get_date_yyyy_mm_dd()
+            path = path + dranovex.time_tool.get_date_yyyy_mm_dd()
                 + (_flag.Length > 0 ? "_" : "")
                 + _flag
                 + ".txt";
@@ -183,7 +183,7 @@ namespace dranovex.log
             {
                 return;
             }
-            string str = dranovex.other.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
+            string str = dranovex.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
 
             str += getThreadID();
             str += getFlagHead(_flag);
@@ -196,7 +196,7 @@ namespace dranovex.log
             // file.
             check_main_log_file(_module);
 
-            dranovex.file.file_tool.
+            dranovex.file_tool.
              write_app_file(getPathName(_module), str);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -224,7 +224,7 @@ namespace dranovex.log
             }
 
 
-            string str = dranovex.other.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
+            string str = dranovex.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
 
             str += getThreadID();
 
@@ -233,7 +233,7 @@ namespace dranovex.log
             
             check_main_log_file(_module, _flag);
 
-            dranovex.file.file_tool.
+            dranovex.file_tool.
              write_app_file(getPathName(_module, _flag), str);
         }
 
@@ -243,12 +243,12 @@ namespace dranovex.log
         {
             // Only .txt files are considered; the true argument is passed through to the listing
             // call.
-            List<string> list = dranovex.file.file_tool.get_folder_file(_folder, ".txt", true);
+            List<string> list = dranovex.file_tool.get_folder_file(_folder, ".txt", true);
             if (null != list)
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    DateTime dtime = dranovex.file.file_tool.get_file_createtime_DateTime(list[i]);
+                    DateTime dtime = dranovex.file_tool.get_file_createtime_DateTime(list[i]);
                     // Days counts whole elapsed days, so with _day 7 a file is deleted only once
                     // it is at least eight full days old.
                     if ((DateTime.Now - dtime).Days > _day)
@@ -279,9 +279,9 @@ namespace dranovex.log
 
             string path = getPathName(_module, _flag);
             string endTime;
-            if (dranovex.file.file_tool.exit(path))
+            if (dranovex.file_tool.exit(path))
             {
-                endTime = dranovex.file.file_tool.get_file_endUpdate(path);
+                endTime = dranovex.file_tool.get_file_endUpdate(path);
                 if (endTime.CompareTo(gs_main_log_file) >= 0)
                 {
                     return;
@@ -294,13 +294,13 @@ namespace dranovex.log
             str += gs_main_log_file;
             str += "\r\n";
 
-            string str2 = dranovex.other.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
+            string str2 = dranovex.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
 
             str2 += getThreadID();
             str2 += " ";
             str2 += str;
             str2 += "\r\n";
-            dranovex.file.file_tool.
+            dranovex.file_tool.
           write_app_file(getPathName(_module, _flag), str2);
         }
 
@@ -309,7 +309,7 @@ namespace dranovex.log
 
             // Taken once when the class is first used; it marks this process's start for the
             // banner check.
-            gs_main_log_file = dranovex.other.time_tool.get_date_yyyy_mm_dd_hh_mm_ss2();
+            gs_main_log_file = dranovex.time_tool.get_date_yyyy_mm_dd_hh_mm_ss2();
         }
     }
 }

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using dranovex;
+using Xunit;
+
+public class MatrixTests
+{
+    [Fact]
+    public void Arithmetic()
+    {
+        double[,] a = { { 1, 2, 3 }, { 4, 5, 6 } };
+        Assert.Equal(new double[,] { { 1, 4 }, { 2, 5 }, { 3, 6 } }, CalculateArray.Transpose(a));
+        Assert.Equal(new double[,] { { 14, 32 }, { 32, 77 } }, CalculateArray.Multiply(a, CalculateArray.Transpose(a)));
+        Assert.Equal(32, CalculateArray.Multiply(new double[] { 1, 2, 3 }, new double[] { 4, 5, 6 }));
+        Assert.Equal(new double[] { -3, -3 }, CalculateArray.Minus(new double[] { 1, 2 }, new double[] { 4, 5 }));
+        Assert.Equal(new double[,] { { 2, 4, 6 }, { 8, 10, 12 } }, CalculateArray.Add(a, (double[,])a.Clone()));
+        // Elimination of a lower triangular matrix leaves its eigenvalues on the diagonal.
+        Assert.Equal(new double[] { 2, 3 }, CalculateArray.ArrayEigenvalue(new double[,] { { 2, 0 }, { 1, 3 } }));
+
+        double[,] b = { { 1, 2, 3 }, { 4, 5, 6 }, { 7, 8, 9 } };
+        Assert.Equal(new double[] { 5, 6 }, DivideArray.FunctionRow(b, 1, 1, 2));
+        Assert.Equal(new double[] { 7, 8, 9 }, DivideArray.FunctionRow(b, 2));
+        Assert.Equal(new double[] { 2, 5 }, DivideArray.FunctionCol(b, 1, 0, 1));
+        Assert.Equal(new double[] { 3, 6, 9 }, DivideArray.FunctionCol(b, 2));
+    }
+
+    [Fact]
+    public void SizeMismatchesThrow()
+    {
+        double[,] a = new double[2, 3];
+        Assert.Equal("两矩阵行数不相等!", Assert.Throws<Exception>(() => CalculateArray.Add(a, new double[3, 3])).Message);
+        Assert.Equal("两矩阵列数不相等!", Assert.Throws<Exception>(() => CalculateArray.Add(a, new double[2, 2])).Message);
+        Assert.Equal("矩阵相乘参数错误！", Assert.Throws<Exception>(() => CalculateArray.Multiply(a, a)).Message);
+    }
+
+    [Fact]
+    public void Norms()
+    {
+        double[] v = { 3, -4 };
+        Assert.Equal(7, Norm.Norm1(v));
+        Assert.Equal(5, Norm.Norm2(v));
+        Assert.Equal(4, Norm.NormInfinity(v));
+
+        double[,] m = { { 1, -2 }, { 3, 4 } };
+        Assert.Equal(6, Norm.Norm1(m));
+        Assert.Equal(7, Norm.NormInfinity(m));
+        Assert.Equal(6, Norm.Norm1Colnum(m, 1));
+        Assert.Equal(3, Norm.Norm1Row(m, 0));
+        Assert.Equal(Math.Sqrt(10), Norm.Norm2Colnum(m, 0), 12);
+        Assert.Equal(5, Norm.Norm2Row(m, 1));
+        Assert.Equal(3, Norm.NormInfinityColnum(m, 0));
+        Assert.Equal(2, Norm.NormInfinityRow(m, 0));
+        Assert.Equal(Math.Sqrt(30), Norm.NormF(m), 12);
+        Assert.Throws<Exception>(() => Norm.NormF(new double[2, 3]));
+    }
+}
