@@ -247,9 +247,9 @@ namespace dranovex
                     break;
                 }
                 string test2 = _path;
-                // An index of 0 means a leading or doubled separator. That empty segment is
-                // dropped and is not added to the prefix.
-                if (_index > 0) {
+                // An index of 0 means a leading or doubled separator. A leading one stays in the
+                // prefix, so an absolute path stays absolute; a doubled one is dropped.
+                if (_index > 0 || test.Length == 0) {
                     test += test2.Substring(0,_index+ 1);
                     test2 = test2.Substring(0, _index);
                     // create_folder returns false for a folder that already exists, and the result

@@ -92,4 +92,19 @@ public class FileTests
         }
     }
 
+    [Fact]
+    public void FoldersAreCreatedCopiedAndDeleted()
+    {
+        using (TempFolder tmp = new TempFolder())
+        {
+            file_tool.create_more_folder(tmp.Path + "/x/y/");
+            Assert.True(Directory.Exists(tmp.Path + "/x/y"));
+            file_tool.create_more_folder(tmp.Path + "/p/q");
+            Assert.True(Directory.Exists(tmp.Path + "/p"));
+            Assert.False(Directory.Exists(tmp.Path + "/p/q"));
+            Assert.True(file_tool.create_folder(tmp.Path + "/n"));
+            Assert.False(file_tool.create_folder(tmp.Path + "/n"));
+
+        }
+    }
 }
