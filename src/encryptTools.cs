@@ -338,21 +338,17 @@ namespace dranovex
                 _savefile.Write(_chunk_buf, 0, _chunk_buf.Length);
 
                 
-                StringBuilder _sb = new StringBuilder();
-                _sb.Append("1.0.0#");
+                fileChunkInfo _chunk_info = new fileChunkInfo();
                 if (g_filelist == null)
                 {
                     g_filelist = new List<file_tool.file_bean>();
                 }
-                _sb.Append(JsonConvert.SerializeObject(g_filelist));
-                _sb.Append("#");
+                _chunk_info.fileinfo = g_filelist;
                 //额外参数的处理
                 _extend = _extend == null ? "" : _extend.Trim();
-                _sb.Append(dranovex.base64.EncodeBase64(_extend,code: "utf-8"));//转一次base64
+                _chunk_info.extend = dranovex.base64.EncodeBase64(_extend,code: "utf-8");//转一次base64
 
-                _sb.Append("-1.0.0");
-
-                enCode_HeadPath(ref _savefile, _sb.ToString());
+                enCode_HeadPath(ref _savefile, JsonConvert.SerializeObject(_chunk_info));
                 
                 this.process = 0;
 

@@ -9,6 +9,60 @@ using Xunit;
 public class FileTests
 {
     [Fact]
+    public void PackListUnpackAndRefuseAWrongKey()
+    {
+        using (TempFolder tmp = new TempFolder())
+        {
+            string src = tmp.Path + "/src";
+            string a = tmp.File("src/a.txt", "hello");
+            string b = tmp.File("src/sub/b.txt", "铁道客车的内容");
+            string single = tmp.Path + "/single.bin";
+            File.WriteAllBytes(single, Enumerable.Range(0, 1500).Select(i => (byte)i).ToArray());
+            string packed = tmp.Path + "/packed.dat";
+
+            encryptTools pack = new encryptTools();
+            pack.addFileList(file_tool.get_folder_file_by_bean(src), src);
+            pack.addFileList(single);
+            pack.setKey("k1");
+            pack.setExtend("附加 ext");
+            pack.g_encrypt_or_decode = 1;
+            pack.setFileInfo(tmp.Path, packed);
+            Assert.True(pack.startTask());
+            Assert.Equal(100, pack.getProcess());
+
+            encryptTools list = new encryptTools();
+            list.setKey("k1");
+            Assert.True(list.decodeGetFileList(packed));
+            Assert.Equal(new[] { "src/a.txt", "src/sub", "src/sub/b.txt", "single.bin" }, list.g_filelist.Select(f => f.fullpath));
+            Assert.Equal(new long[] { 5, 0, 21, 1500 }, list.g_filelist.Select(f => f.size));
+            Assert.Equal("附加 ext", base64.DecodeBase64(list.g_fileChunkInfo.extend));
+
+            string outFolder = tmp.Path + "/out/deep";
+            encryptTools unpack = new encryptTools();
+            unpack.setKey("k1");
+            unpack.g_encrypt_or_decode = 2;
+            unpack.setFileInfo(outFolder, packed);
+            Assert.True(unpack.startTask());
+            Assert.Equal(File.ReadAllBytes(a), File.ReadAllBytes(outFolder + "/src/a.txt"));
+            Assert.Equal(File.ReadAllBytes(b), File.ReadAllBytes(outFolder + "/src/sub/b.txt"));
+            Assert.Equal(File.ReadAllBytes(single), File.ReadAllBytes(outFolder + "/single.bin"));
+
+            List<encryptTools.FileMemory> memory = new encryptTools { g_key = "k1" }.decodeFileToMemory(packed);
+            Assert.Equal(new[] { "src/a.txt", "src/sub/b.txt", "single.bin" }, memory.Select(m => m.filebean.fullpath));
+            Assert.Equal(File.ReadAllBytes(b), memory[1].fileStream);
+            Assert.Equal(File.ReadAllBytes(single), memory[2].fileStream);
+
+            encryptTools wrong = new encryptTools();
+            wrong.setKey("k2");
+            Assert.False(wrong.decodeGetFileList(packed));
+            Assert.Equal("文件格式不合法2", wrong.g_last_error_msg);
+            Assert.Null(wrong.decodeFileToMemory(packed));
+            Assert.False(wrong.decodeFile(packed, tmp.Path + "/wrong"));
+            Assert.False(Directory.Exists(tmp.Path + "/wrong"));
+        }
+    }
+
+    [Fact]
     public void LineReader()
     {
         using (TempFolder tmp = new TempFolder())
