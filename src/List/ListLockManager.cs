@@ -119,7 +119,7 @@ namespace dranovex.List
                                 
                                 try
                                 {
-                                    value_ret = (int)val;
+                                    value_ret = Convert.ToInt32(val);
                                 }
                                 catch (Exception e)
                                 {
