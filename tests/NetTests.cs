@@ -151,6 +151,72 @@ public class NetTests
         Assert.False(http_tool.get_Request2(url, null).ok);
     }
 
+    class OverridingClient : tcp_socket_client
+    {
+        public readonly BlockingCollection<string> Received = new BlockingCollection<string>();
+
+        public override void rec_socket_byte(byte[] _b, int _len)
+        {
+            Received.Add(Encoding.UTF8.GetString(_b, 0, _len));
+        }
+    }
+
+    static Thread Echo(TcpListener listener)
+    {
+        Thread thread = new Thread(() =>
+        {
+            using (TcpClient peer = listener.AcceptTcpClient())
+            {
+                NetworkStream stream = peer.GetStream();
+                byte[] buffer = new byte[1500];
+                int n;
+                while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    stream.Write(buffer, 0, n);
+                }
+            }
+        }) { IsBackground = true };
+        thread.Start();
+        return thread;
+    }
+
+    [Fact]
+    public void TcpClientSendsAndReceives()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        try
+        {
+            Echo(listener);
+            tcp_socket_client client = new tcp_socket_client();
+            BlockingCollection<string> received = new BlockingCollection<string>();
+            client.set_rec_handle((b, len) => received.Add(Encoding.UTF8.GetString(b, 0, len)));
+            Assert.True(client.start_conn_server("127.0.0.1", port));
+            Assert.True(client.send_message(Encoding.UTF8.GetBytes("ping!")));
+            string text;
+            Assert.True(received.TryTake(out text, 5000));
+            Assert.Equal("ping!", text);
+            client.stop_client_socket();
+            Assert.False(client.isStart());
+            Assert.False(client.send_message(Encoding.UTF8.GetBytes("late")));
+
+            Echo(listener);
+            OverridingClient overriding = new OverridingClient();
+            Assert.True(overriding.start_conn_server("127.0.0.1", port));
+            Assert.True(overriding.send_message(Encoding.UTF8.GetBytes("中文")));
+            Assert.True(overriding.Received.TryTake(out text, 5000));
+            Assert.Equal("中文", text);
+            overriding.stop_client_socket();
+        }
+        finally
+        {
+            listener.Stop();
+        }
+
+        Assert.False(new tcp_socket_client().start_conn_server("127.0.0.1", FreePort()));
+    }
+
     [Fact]
     public void PingAnswersOnLoopbackOnly()
     {

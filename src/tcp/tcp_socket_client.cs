@@ -7,7 +7,7 @@ namespace dranovex.tcp
 {
     /// <summary>
     /// TCP client whose receive loop runs on the inherited worker thread and passes each received
-    /// chunk to the handler set with set_rec_handle.
+    /// chunk to rec_socket_byte, or to the handler set with set_rec_handle.
     /// </summary>
     public class tcp_socket_client : thread.my_thread
     {
@@ -206,6 +206,8 @@ namespace dranovex.tcp
             g_chat_server_port = 80;
             g_timeout_ms = 5000;
             timeoutObject = new ManualResetEvent(false);
+            // Received data goes to rec_socket_byte until set_rec_handle names another handler.
+            m_rec_handle = rec_socket_byte;
         }
     }
 }
