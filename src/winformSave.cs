@@ -66,12 +66,11 @@ namespace dranovex
 				}
 				COUNT++;
 				
-				// The field name and the getValue text are inserted as they are, so getValue must
-				// return a valid JSON value.
+				// The field name is inserted as it is; the getValue text is written as a JSON string.
 				sb.Append("{\"name\":\"" + _name + "\",\"val\":");
 
 				string _s = getValue(_t, _val);
-				sb.Append(_s + "}");
+				sb.Append(JsonConvert.SerializeObject(_s) + "}");
 			}
 			sb.Append("]");
 			return sb.ToString();
@@ -209,7 +208,7 @@ namespace dranovex
 						}
 						COUNT++;
 
-						sb.Append("\"" + _name + "\",\"val\":");
+						sb.Append("{\"name\":\"" + _name + "\",\"val\":");
 
 						string _s = getValue(_t, _val);
 						// Properties of string type get quotes around the getValue text, and all
@@ -222,6 +221,7 @@ namespace dranovex
 						{
 							sb.Append(_s);
 						}
+						sb.Append("}");
 						break;
 					}
 				}

@@ -87,4 +87,43 @@ public class FormTests
         }
     }
 
+    [Fact]
+    public void SavedFormsAreRestored()
+    {
+        using (TempFolder tmp = new TempFolder())
+        using (SettingsForm saved = Filled())
+        {
+            winformSave save = new winformSave();
+            save.AllparseJsonSave(saved, tmp.Path + "/all.json");
+            save.parseJsonSave<Settings>(saved, tmp.Path + "/parse.json");
+
+            using (SettingsForm all = new SettingsForm())
+            {
+                save.readAndAlltoControl(all, tmp.Path + "/all.json");
+                Assert.Equal("10.0.0.1", all.host.Text);
+                Assert.True(all.enable.Checked);
+                Assert.Equal(7, all.count.Value);
+                Assert.Equal("say \"hi\", {ok}", all.note.Text);
+            }
+
+            using (SettingsForm parsed = new SettingsForm())
+            {
+                save.readAndAlltoControl(parsed, tmp.Path + "/parse.json");
+                Assert.Equal("10.0.0.1", parsed.host.Text);
+                Assert.True(parsed.enable.Checked);
+                Assert.Equal(7, parsed.count.Value);
+                Assert.Equal("", parsed.note.Text);
+            }
+
+            Assert.True(tools.saveConfig(tmp.Path + "/settings.json", new Settings { host = "192.168.0.9", enable = true, count = 250 }));
+            using (SettingsForm fromSettings = new SettingsForm())
+            {
+                save.toControl<Settings>(fromSettings, tmp.Path + "/settings.json");
+                Assert.Equal("192.168.0.9", fromSettings.host.Text);
+                Assert.True(fromSettings.enable.Checked);
+                // The value is held inside the control's range of 0 to 100.
+                Assert.Equal(100, fromSettings.count.Value);
+            }
+        }
+    }
 }
