@@ -139,6 +139,31 @@ public class NetTests
     }
 
     [Fact]
+    public void MultipartUploadCarriesFileNameAndContent()
+    {
+        using (TempFolder tmp = new TempFolder())
+        using (EchoServer server = new EchoServer())
+        {
+            string path = tmp.File("report.txt", "文件内容 line");
+            http_tool.httpRequestResult result = http_tool.FileUpload2(server.Url, "name.txt", path,
+                new Dictionary<string, string> { { "X-Test", "t3" } });
+            EchoServer.Seen seen = server.Next();
+            Assert.True(result.ok, result.error);
+            Assert.Equal("echo:" + seen.Body, result.result);
+
+            string boundary = seen.ContentType.Substring(seen.ContentType.IndexOf("boundary=") + 9);
+            Assert.Equal("--" + boundary + "\r\n"
+                + "Content-Disposition: form-data; name=\"file\"; filename=\"name.txt\"\r\n"
+                + "Content-Type: application/octet-stream\r\n\r\n"
+                + "文件内容 line\r\n--" + boundary + "--\r\n", seen.Body);
+            Assert.Equal("t3", seen.Headers["X-Test"]);
+
+            http_tool.FileUpload2(server.Url, null, path, null);
+            Assert.Contains("filename=\"report\"", server.Next().Body);
+        }
+    }
+
+    [Fact]
     public void UnreachableHttpGivesEmptyOrNotOk()
     {
         string url = "http://127.0.0.1:" + FreePort() + "/";

@@ -660,10 +660,9 @@ namespace dranovex.http
             FileStream fileStream = new FileStream(_filepath, FileMode.Open, FileAccess.Read);
             BinaryReader r = new BinaryReader(fileStream);
             String boundaryStr = "--" + timeStamp;
-            String ContentDisposition = "Content-Disposition: form-data; name=\"{0}\"\r\nContent-Type: application/octet-stream\r\n\r\n";
+            String ContentDisposition = "\r\nContent-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: application/octet-stream\r\n\r\n";
             String boundaryStr2 = boundaryStr + ContentDisposition;
-            // The format string has only the {0} slot, which receives "file" as the form field
-            // name.
+            // {0} receives "file" as the form field name and {1} the file name.
             string formdata = string.Format(boundaryStr2, "file", filename);
 
             byte[] formdataBytes = System.Text.Encoding.UTF8.GetBytes(formdata);
