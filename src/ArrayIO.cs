@@ -29,8 +29,8 @@ namespace dranovex
 		{
 			for (int i = array.GetLowerBound(0); i <= array.GetUpperBound(0); i++)
 			{
-				// The row number printed here starts at 0, while the vector output starts at 1.
-				Console.WriteLine("第" + i + "个行向量");
+				// Rows are numbered from 1, as InPut and the vector output number them.
+				Console.WriteLine("第" + (i + 1) + "个行向量");
 				for (int j = array.GetLowerBound(1); j <= array.GetUpperBound(1); j++)
 				{
 					if (j == array.GetUpperBound(1))
@@ -65,9 +65,8 @@ namespace dranovex
 			double[] X = new double[k];
 			for (int i = 0; i <= X.GetUpperBound(0); i++)
 			{
-				// Console.Read returns one character code at a time, not a parsed number, and
-				// returns -1 once input ends.
-				X[i] = Convert.ToInt32(Console.Read());
+				// Each number is typed on its own line.
+				X[i] = Convert.ToDouble(Console.ReadLine());
 			}
 			return X;
 		}

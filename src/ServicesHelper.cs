@@ -133,16 +133,16 @@ namespace dranovex
                 {
                     if (s.ServiceName == serviceName)
                     {
-                        // Stopped or StopPending gives false; StartPending or ContinuePending
-                        // gives true; Running, Paused and other states also give false, as does a
-                        // missing service or any exception.
+                        // Stopped or StopPending gives false; Running, StartPending or
+                        // ContinuePending gives true; Paused and other states also give false, as
+                        // does a missing service or any exception.
                         if (s.Status == System.ServiceProcess.ServiceControllerStatus.Stopped || s.Status == System.ServiceProcess.ServiceControllerStatus.StopPending)
                         {
                             isStart = false;
                             break;
                         }
 
-                        if (s.Status == System.ServiceProcess.ServiceControllerStatus.StartPending || s.Status == System.ServiceProcess.ServiceControllerStatus.ContinuePending)
+                        if (s.Status == System.ServiceProcess.ServiceControllerStatus.Running || s.Status == System.ServiceProcess.ServiceControllerStatus.StartPending || s.Status == System.ServiceProcess.ServiceControllerStatus.ContinuePending)
                         {
                             isStart = true;
                             break;

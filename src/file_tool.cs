@@ -271,7 +271,7 @@ namespace dranovex
             }
             if (!Directory.Exists(tarPath))
             {
-                create_more_folder(tarPath);
+                create_more_folder(tarPath + "/");
             }
             // A separator is added so that file names can be joined straight onto tarPath.
             if(!tarPath.EndsWith("/") &&!tarPath.EndsWith("\\"))

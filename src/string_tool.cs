@@ -445,13 +445,13 @@ namespace dranovex
             {
                 return false;
             }
-            // A lone surname is rejected, and the regex then limits the full name to 2 or 3
+            // A lone surname is rejected, and the regex then limits the full name to 2 to 4
             // Chinese characters in total.
             if (name.Length == 1)
             {
                 return false;
             }
-            string pattern = "^[\u4E00-\u9FA5]{1,3}$";
+            string pattern = "^[\u4E00-\u9FA5]{2,4}$";
             return System.Text.RegularExpressions.Regex.IsMatch(name, pattern);
         }
         /// <summary>

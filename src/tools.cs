@@ -918,7 +918,7 @@ namespace dranovex
                     {
                         info = info.Trim();
                         //TCP 192.168.0.2:59817 203.0.113.36:443     ESTABLISHED     5248
-                        if (info.StartsWith("UDP", StringComparison.OrdinalIgnoreCase))
+                        if (info.StartsWith("TCP", StringComparison.OrdinalIgnoreCase))
                         {
                             info = reg.Replace(info, ",");
                             string[] tmparray = info.Split(',');

@@ -159,6 +159,17 @@ public class FileTests
             Assert.True(file_tool.create_folder(tmp.Path + "/n"));
             Assert.False(file_tool.create_folder(tmp.Path + "/n"));
 
+            tmp.File("src/a.txt", "1");
+            tmp.File("src/sub/b.txt", "22");
+            file_tool.CopyFolder(tmp.Path + "/src", tmp.Path + "/copy/target");
+            Assert.Equal("1", File.ReadAllText(tmp.Path + "/copy/target/a.txt"));
+            Assert.Equal("22", File.ReadAllText(tmp.Path + "/copy/target/sub/b.txt"));
+
+            Assert.True(file_tool.DelectDir(tmp.Path + "/copy/target", false));
+            Assert.Empty(Directory.GetFileSystemEntries(tmp.Path + "/copy/target"));
+            Assert.True(file_tool.DelectDir(tmp.Path + "/copy"));
+            Assert.False(Directory.Exists(tmp.Path + "/copy"));
+            Assert.False(file_tool.DelectDir(tmp.Path + "/copy"));
         }
     }
 }

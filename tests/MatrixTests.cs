@@ -6,6 +6,34 @@ using Xunit;
 public class MatrixTests
 {
     [Fact]
+    public void ConsoleInputAndOutput()
+    {
+        TextReader oldIn = Console.In;
+        TextWriter oldOut = Console.Out;
+        StringWriter output = new StringWriter();
+        try
+        {
+            Console.SetIn(new StringReader("1 2.5\n-3 4\n55\n-1.5\n"));
+            Console.SetOut(output);
+            double[,] m = ArrayIO.InPut(2, 2);
+            double[] v = ArrayIO.InPut(2);
+            Assert.Equal(new double[,] { { 1, 2.5 }, { -3, 4 } }, m);
+            Assert.Equal(new double[] { 55, -1.5 }, v);
+
+            output.GetStringBuilder().Clear();
+            ArrayIO.OutPut(m);
+            ArrayIO.OutPut(v);
+        }
+        finally
+        {
+            Console.SetIn(oldIn);
+            Console.SetOut(oldOut);
+        }
+        string nl = Environment.NewLine;
+        Assert.Equal("第1个行向量" + nl + "[12.5]" + nl + "第2个行向量" + nl + "[-34]" + nl + "[1]55[2]-1.5" + nl, output.ToString());
+    }
+
+    [Fact]
     public void Arithmetic()
     {
         double[,] a = { { 1, 2, 3 }, { 4, 5, 6 } };

@@ -77,6 +77,17 @@ public class TextTests
     }
 
     [Fact]
+    public void Surnames()
+    {
+        Assert.True(string_tool.check_surname("王小"));
+        Assert.True(string_tool.check_surname("欧阳修文"));
+        Assert.False(string_tool.check_surname("王"));
+        Assert.False(string_tool.check_surname("王小明明明"));
+        Assert.False(string_tool.check_surname("丁a"));
+        Assert.False(string_tool.check_surname("啊小明"));
+    }
+
+    [Fact]
     public void FormatsAndCuts()
     {
         Assert.Equal("{\n    \"a\":1,\n    \"c\":\n    {\n        \"d\":\"x\"\n    }\n\n}\n", string_tool.json_format("{\"a\":1,\"c\":{\"d\":\"x\"}}"));
