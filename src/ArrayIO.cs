@@ -423,7 +423,8 @@ namespace dranovex
 					nowmax = eigenvalue[i];//求得temparray最大的特征值
 				}
 			}
-			return (nowmax);
+			// The 2-norm is the square root of the largest eigenvalue of AᵀA.
+			return (Math.Sqrt(nowmax));
 		}
 
 		/// <summary>

@@ -72,6 +72,7 @@ public class MatrixTests
         double[,] m = { { 1, -2 }, { 3, 4 } };
         Assert.Equal(6, Norm.Norm1(m));
         Assert.Equal(7, Norm.NormInfinity(m));
+        Assert.Equal(4, Norm.Norm2(new double[,] { { 3, 0 }, { 0, -4 } }));
         Assert.Equal(6, Norm.Norm1Colnum(m, 1));
         Assert.Equal(3, Norm.Norm1Row(m, 0));
         Assert.Equal(Math.Sqrt(10), Norm.Norm2Colnum(m, 0), 12);
