@@ -175,28 +175,54 @@ namespace dranovex
 		//计算矩阵的特征值，并返回特征值所组成的向量
 		public static double[] ArrayEigenvalue(double[,] A)
 		{
-			// This eliminates below each pivot in place, leaving A upper triangular, and its
-			// diagonal is returned. The caller's array is changed. A zero pivot A[k, k] gives
-			// Infinity or NaN rather than an exception.
-			int cycle_p = 0;
-			double[] eigenvalue = new double[A.GetUpperBound(0) + 1];
-			// There is one pass per pivot except the last row, so a 3x3 matrix takes pivots 0 and
-			// 1.
-			for (int k = 0; k < A.GetUpperBound(0); k++)
+			// QR iteration: Gram-Schmidt on the columns splits A into Q and an upper triangular R,
+			// and R·Q, which has the same eigenvalues as Q·R, takes the place of A. With real
+			// eigenvalues of distinct size A turns upper triangular, and its diagonal holds the
+			// eigenvalues, the largest first. The caller's array is not changed.
+			int n = A.GetUpperBound(0) + 1;
+			double[] eigenvalue = new double[n];
+			for (int step = 0; step < 1000; step++)
 			{
-				// cycle_p equals k on each pass, so only rows below the pivot and columns from the
-				// pivot onward are touched.
-				for (int j = cycle_p; j < A.GetUpperBound(0); j++)
+				double[,] Q = new double[n, n];
+				double[,] R = new double[n, n];
+				for (int j = 0; j < n; j++)
 				{
-					for (int i = A.GetUpperBound(1); i >= cycle_p; i--)
+					for (int r = 0; r < n; r++)
 					{
-						// Columns run from the right down to the pivot column so that A[j + 1, k],
-						// the multiplier for this row, is overwritten last and stays intact while
-						// the other entries of the row use it.
-						A[j + 1, i] = A[j + 1, i] - ((A[j + 1, k]) * (A[k, i])) / A[k, k];
+						Q[r, j] = A[r, j];
+					}
+					for (int i = 0; i <= j; i++)
+					{
+						for (int r = 0; r < n; r++)
+						{
+							R[i, j] += Q[r, i] * Q[r, j];
+						}
+						if (i == j)
+						{
+							R[j, j] = Math.Sqrt(R[j, j]);
+						}
+						for (int r = 0; r < n; r++)
+						{
+							// A column that is all zero leaves a zero column of Q and a zero row of R.
+							Q[r, j] = (i < j) ? Q[r, j] - R[i, j] * Q[r, i] : (R[j, j] == 0 ? 0 : Q[r, j] / R[j, j]);
+						}
 					}
 				}
-				cycle_p += 1;
+				A = Multiply(R, Q);
+				// Stops once every entry below the diagonal is negligible beside the largest entry.
+				double below = 0, largest = 0;
+				for (int i = 0; i < n; i++)
+				{
+					for (int j = 0; j < n; j++)
+					{
+						largest = Math.Max(largest, Math.Abs(A[i, j]));
+						below = (i > j) ? Math.Max(below, Math.Abs(A[i, j])) : below;
+					}
+				}
+				if (below <= largest * 1e-15)
+				{
+					break;
+				}
 			}
 			for (int i = 0; i < eigenvalue.Length; i++)
 			{
@@ -412,8 +438,8 @@ namespace dranovex
 			double nowmax = 0;
 			double[] eigenvalue = new double[cols];
 			trianarray = CalculateArray.Transpose(array); //计算array的转置
-			// AᵀA is square with the column count of the input, so the elimination below can run
-			// on it whatever shape the input has.
+			// AᵀA is square with the column count of the input, so the eigenvalues below can be
+			// found whatever shape the input has.
 			temparray = CalculateArray.Multiply(trianarray, array); //上面已定义了，当Array1参数错误时也会抛出异常
 			eigenvalue = CalculateArray.ArrayEigenvalue(temparray);//如果停在这里时，可通过监视temparray和eigenvalue看得效果
 			for (int i = 0; i < eigenvalue.Length; i++)

@@ -19,6 +19,10 @@ public class CacheTests
         circle_cache.circle_cache_bean reused = cache.add_cache(new byte[] { 9 }, 1);
         Assert.Same(first, reused);
         Assert.Equal(9, reused.buff[0]);
+        // A bean removed twice goes back to the pool once, so two new entries get two buffers.
+        cache.remove_cache(reused);
+        cache.remove_cache(reused);
+        Assert.NotSame(cache.add_cache(new byte[] { 1 }, 1), cache.add_cache(new byte[] { 2 }, 1));
 
         Assert.Null(cache.add_cache(new byte[2], 10));
         cache.clear_all();

@@ -22,16 +22,17 @@ public class ListLockManagerTests
         list.addevent_of_del(e => deleted.Add(e));
 
         list.add(new LongBean { id = 1, name = "a" });
-        list.add(new List<LongBean> { new LongBean { id = 2, name = "b" }, new LongBean { id = 3, name = "c" }, new LongBean { id = 4, name = "c" } });
+        list.add(new List<LongBean> { new LongBean { id = 5000000002, name = "b" }, new LongBean { id = 3, name = "c" }, new LongBean { id = 4, name = "c" } });
         Assert.Equal(new[] { 0 }, added[0].rows);
         Assert.Equal(new[] { 1, 2, 3 }, added[1].rows);
         Assert.Equal("b", added[1].eventlist[0].name);
 
-        list.update(new LongBean { id = 2, name = "B" });
+        list.update(new LongBean { id = 5000000002, name = "B" });
         Assert.Equal(new[] { 1 }, updated[0].rows);
         Assert.Equal("B", updated[0].eventlist[0].name);
         Assert.Equal("a", list.getFirstBean(list.addSelectInt("id", 1)).name);
-        Assert.Equal(2, list.getFirstBean(list.addSelectString("name", "B")).id);
+        Assert.Equal(5000000002, list.getFirstBean(list.addSelectString("name", "B")).id);
+        Assert.Null(list.getFirstBean(list.addSelectString("name", null)));
         Assert.Equal(1, list.getFirstBean().id);
         Assert.Null(list.getFirstBean(list.addSelectString("name", "c", list.addSelectInt("id", 9))));
 
@@ -62,9 +63,10 @@ public class ListLockManagerTests
         ListLockManager<TextBean> texts = new ListLockManager<TextBean>();
         List<int> rows = new List<int>();
         texts.addevent_of_update(e => rows.AddRange(e.rows));
-        texts.add(new List<TextBean> { new TextBean { ID = "k1", name = "x" }, new TextBean { ID = "k2", name = "y" } });
+        texts.add(new List<TextBean> { new TextBean { ID = "k1", name = "x" }, new TextBean { ID = "k2", name = "y" }, new TextBean { name = "n" } });
         texts.update(new TextBean { ID = "k2", name = "Y" });
         texts.update(new TextBean { ID = "k3", name = "Z" });
+        texts.update(new TextBean { name = "Z" });
         Assert.Equal(new[] { 1 }, rows);
         Assert.Equal("Y", texts.getFirstBean(texts.addSelectString("ID", "k2")).name);
         Assert.Null(texts.getFirstBean(texts.addSelectString("name", "Z")));
@@ -84,5 +86,9 @@ public class ListLockManagerTests
         Assert.True(work.Wait(5000));
         Assert.Equal("A", list.getFirstBean().name);
         Assert.True(Task.Run(() => list.add(new LongBean { id = 3 })).Wait(5000));
+
+        // A callback that throws still gives the lock back.
+        Assert.Throws<System.InvalidOperationException>(() => list.foreachList(() => { throw new System.InvalidOperationException(); }));
+        Assert.True(Task.Run(() => list.add(new LongBean { id = 4 })).Wait(5000));
     }
 }

@@ -42,8 +42,13 @@ public class MatrixTests
         Assert.Equal(32, CalculateArray.Multiply(new double[] { 1, 2, 3 }, new double[] { 4, 5, 6 }));
         Assert.Equal(new double[] { -3, -3 }, CalculateArray.Minus(new double[] { 1, 2 }, new double[] { 4, 5 }));
         Assert.Equal(new double[,] { { 2, 4, 6 }, { 8, 10, 12 } }, CalculateArray.Add(a, (double[,])a.Clone()));
-        // Elimination of a lower triangular matrix leaves its eigenvalues on the diagonal.
-        Assert.Equal(new double[] { 2, 3 }, CalculateArray.ArrayEigenvalue(new double[,] { { 2, 0 }, { 1, 3 } }));
+        // Eigenvalues come largest first, of triangular and full matrices alike.
+        double[] eigen = CalculateArray.ArrayEigenvalue(new double[,] { { 2, 0 }, { 1, 3 } });
+        Assert.Equal(3, eigen[0], 12);
+        Assert.Equal(2, eigen[1], 12);
+        eigen = CalculateArray.ArrayEigenvalue(new double[,] { { 4, 1 }, { 2, 3 } });
+        Assert.Equal(5, eigen[0], 12);
+        Assert.Equal(2, eigen[1], 12);
 
         double[,] b = { { 1, 2, 3 }, { 4, 5, 6 }, { 7, 8, 9 } };
         Assert.Equal(new double[] { 5, 6 }, DivideArray.FunctionRow(b, 1, 1, 2));

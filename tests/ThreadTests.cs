@@ -84,6 +84,8 @@ public class ThreadTests
         Thread.Sleep(300);
         pool.stop_thread_pool();
         Assert.True(pool.Cancelled);
+        // A restart waits for the whole pool again.
+        Assert.False(pool.g_thread_pool_start_do_work);
 
         Assert.Equal(new[] { 0, 1, 2 }, new System.Collections.Generic.SortedSet<int>(pool.Runs.Keys));
         Assert.True(pool.Runs[1] > 1);

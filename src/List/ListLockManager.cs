@@ -113,13 +113,14 @@ namespace dranovex.List
                             int value_ret = 0;
 
                             // A type is matched by its short name only, so Int32 or Int64 takes
-                            // the numeric path and anything else is keyed by the hash of its text.
+                            // the numeric path, a long past the int range keeping its low 32 bits,
+                            // and anything else is keyed by the hash of its text.
                             if (typeof(int).Name.Equals(pinfo[i].PropertyType.Name) || typeof(long).Name.Equals(pinfo[i].PropertyType.Name))
                             {
                                 
                                 try
                                 {
-                                    value_ret = Convert.ToInt32(val);
+                                    value_ret = unchecked((int)Convert.ToInt64(val));
                                 }
                                 catch (Exception e)
                                 {
@@ -245,11 +246,17 @@ namespace dranovex.List
                 mutex.WaitOne();
                 lock_parentid = tools.getCurrentThreadID();
 
-                _cb();
-
-                // Cleared before release, so other threads never see a stale owner.
-                lock_parentid = "";
-                mutex.ReleaseMutex();
+                try
+                {
+                    _cb();
+                }
+                finally
+                {
+                    // Cleared before release, so other threads never see a stale owner; this runs
+                    // even when the callback throws.
+                    lock_parentid = "";
+                    mutex.ReleaseMutex();
+                }
             }
         }
 
@@ -305,8 +312,9 @@ namespace dranovex.List
                             if (_val != null)
                             {
                                 string _str = _val.ToString();
-                                // Values are compared as text, so an int 5 matches the string "5".
-                                if (!_str.Equals(jj.value.ToString()))
+                                // Values are compared as text, so an int 5 matches the string "5";
+                                // a null condition value does not match a field that has a value.
+                                if (jj.value == null || !_str.Equals(jj.value.ToString()))
                                 {
                                     ret = false;
                                     break;
@@ -432,7 +440,8 @@ namespace dranovex.List
                 for (int i = 0; i < eventlist.Count; i++)
                 {
                     int _j = getbeanid_by_bean_to_hash(eventlist[i]);
-                    if (_in == _j)
+                    // -1 is no usable key, so a bean without one replaces no entry.
+                    if (_in != -1 && _in == _j)
                     {
                         eventlist[i] = _t;
 

@@ -104,11 +104,14 @@ namespace dranovex.cache
         {
             try
             {
-                if (use_list.Count <= 0)
+                lock (use_list)
                 {
-                    return null;
+                    if (use_list.Count <= 0)
+                    {
+                        return null;
+                    }
+                    return use_list[0];
                 }
-                return use_list[0];
 
             }
             catch (Exception e)
@@ -145,6 +148,9 @@ namespace dranovex.cache
         {
 
             int i;
+            // Only a bean taken out of use_list goes back to the pool, so a bean removed twice is
+            // pooled once.
+            bool _found = false;
             try
             {
                 lock (use_list)
@@ -155,14 +161,18 @@ namespace dranovex.cache
                         if (use_list[i] == _bean)
                         {
                             use_list.RemoveAt(i);
+                            _found = true;
                             break;
                         }
 
                     }
                 }
-                lock (not_use_list)
+                if (_found)
                 {
-                    not_use_list.Add(_bean);
+                    lock (not_use_list)
+                    {
+                        not_use_list.Add(_bean);
+                    }
                 }
                 
 

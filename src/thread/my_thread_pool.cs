@@ -133,6 +133,8 @@ namespace dranovex.thread
             if (!g_run_thread) { return; }
 
             g_run_thread = false;
+            // Cleared so that after a restart the workers wait for the whole pool again.
+            g_thread_pool_start_do_work = false;
 
             // The cancel hook runs after g_run_thread is cleared, so a task blocked inside
             // thread_pool_fun_exec_task can be released while the run loops are already set to
