@@ -214,17 +214,19 @@ namespace dranovex
             }
             catch (Exception e)
             {
-
+                // encrypt reports a header that could not be written as a failure.
+                throw;
             }
         }
 
         private void enCode_One(ref FileStream saveTo, String path,long _filesize)
         {
 
+            FileStream sr = null;
             try
             {
                 //文件的读取流
-                FileStream sr = new FileStream(path, FileMode.Open);
+                sr = new FileStream(path, FileMode.Open);
                 while (true)
                 {
 
@@ -245,7 +247,10 @@ namespace dranovex
             }
             catch (Exception e)
             {
-
+                if (sr != null)
+                {
+                    sr.Close();
+                }
             }
 
             //保存剩下的字节
@@ -260,7 +265,8 @@ namespace dranovex
                 }
                 catch (Exception e)
                 {
-
+                    // Like a header, data that cannot be written fails encrypt.
+                    throw;
                 }
             }
 
@@ -299,9 +305,9 @@ namespace dranovex
         /// <returns></returns>
         public bool encrypt(String _fullpath,String _extend)
         {
+            FileStream _savefile = null;
             try
             {
-                FileStream _savefile = null;
                 try
                 {
                     _savefile = new FileStream(_fullpath, FileMode.Create);
@@ -387,6 +393,10 @@ namespace dranovex
             {
                 Console.WriteLine(e.Message + "\r\n" + e.StackTrace);
                 this.g_last_error_msg = e.Message;
+                if (_savefile != null)
+                {
+                    _savefile.Close();
+                }
                 this.process = 100;
                 return false;
             }
@@ -623,6 +633,7 @@ namespace dranovex
                             file_tool.create_more_folder(_path);
                             if (!decodeChunkFile(ref read, _path, g_filelist[i].size))
                             {
+                                read.Close();
                                 this.process = 100;
                                 return false;
                             }
@@ -630,7 +641,12 @@ namespace dranovex
                     }
                     catch (Exception e)
                     {
+                        // The stream is no longer at the next entry, so the unpacking stops.
                         Console.WriteLine(e.Message + "\r\n" + e.StackTrace);
+                        g_last_error_msg = e.Message;
+                        read.Close();
+                        this.process = 100;
+                        return false;
                     }
 
                 }
@@ -716,7 +732,12 @@ namespace dranovex
                     }
                     catch (Exception e)
                     {
+                        // As in decodeFile, the stream is no longer at the next entry.
                         Console.WriteLine(e.Message + "\r\n" + e.StackTrace);
+                        g_last_error_msg = e.Message;
+                        read.Close();
+                        this.process = 100;
+                        return null;
                     }
 
                 }
@@ -810,12 +831,13 @@ namespace dranovex
             
             while (_size > 0)
             {
-                int _act_read = _read.Read(_blocksize, _completed, (int)(_size - _completed));
+                int _act_read = _read.Read(_blocksize, _completed, (int)_size);
                 if (_act_read <= 0)
                 {
                     break;
                 }
                 _size -= _act_read;
+                _completed += _act_read;
             }
             sub128(_blocksize, (int)_size);
                         

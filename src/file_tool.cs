@@ -353,10 +353,11 @@ namespace dranovex
                 
                 // FileMode.Create truncates an existing file, so the text replaces the old
                 // content.
-                FileStream fs1 = new FileStream(_filepath, FileMode.Create);
-                byte[] t2 = System.Text.Encoding.UTF8.GetBytes(_utf8);
-                fs1.Write(t2, 0, t2.Length);
-                fs1.Close();
+                using (FileStream fs1 = new FileStream(_filepath, FileMode.Create))
+                {
+                    byte[] t2 = System.Text.Encoding.UTF8.GetBytes(_utf8);
+                    fs1.Write(t2, 0, t2.Length);
+                }
                 return true;
             }
             catch (Exception e)
@@ -396,19 +397,20 @@ namespace dranovex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void write_file(string _filepath, byte[] _b)
+        public static bool write_file(string _filepath, byte[] _b)
         {
             try
             {
-                // Truncates like the string overload, but failures are silently ignored, with no
-                // result.
-                FileStream fs1 = new FileStream(_filepath, FileMode.Create);
-                fs1.Write(_b, 0, _b.Length);
-                fs1.Close();
+                // Truncates like the string overload, and like it gives false on a failure.
+                using (FileStream fs1 = new FileStream(_filepath, FileMode.Create))
+                {
+                    fs1.Write(_b, 0, _b.Length);
+                }
+                return true;
             }
             catch (Exception e)
             {
-
+                return false;
             }
         }
 

@@ -19,18 +19,19 @@ namespace dranovex
 		/// <summary>
 		/// 备份所有控件数据
 		/// </summary>
-		public void AllparseJsonSave(object _obj, string _filepath)
+		public bool AllparseJsonSave(object _obj, string _filepath)
 		{
-			// Errors from building or writing the JSON are printed to the console and not thrown,
-			// so the caller gets no failure signal.
+			// Errors from building or writing the JSON are printed to the console and not thrown;
+			// the result is false when nothing was saved.
 			try
 			{
 				string _json = AllparseJson(_obj);
-				file_tool.write_file(_filepath, _json);
+				return file_tool.write_file(_filepath, _json);
 			}
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex.Message + "\r\n" + ex.StackTrace);
+				return false;
 			}
 		}
 
@@ -236,16 +237,17 @@ namespace dranovex
 		/// <typeparam name="T">实体类型</typeparam>
 		/// <param name="_obj">页面所有控件</param>
 		/// <param name="_filepath">文件保存路径</param>
-		public void parseJsonSave<T>(object _obj, string _filepath)
+		public bool parseJsonSave<T>(object _obj, string _filepath)
 		{
 			try
 			{
 				string _json = this.parse<T>(_obj);
-				file_tool.write_file(_filepath, _json);
+				return file_tool.write_file(_filepath, _json);
 			}
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex.Message + "\r\n" + ex.StackTrace);
+				return false;
 			}
 		}
 

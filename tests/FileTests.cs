@@ -89,6 +89,9 @@ public class FileTests
             Assert.True(file_tool.write_app_file(f, "second"));
             Assert.True(file_tool.write_app_file(f, new byte[] { (byte)'!' }));
             Assert.True(file_tool.write_app_file(tmp.Path + "/new.txt", "made"));
+            Assert.True(file_tool.write_file(tmp.Path + "/b.bin", new byte[] { 7, 8 }));
+            Assert.Equal(new byte[] { 7, 8 }, file_tool.read_file(tmp.Path + "/b.bin"));
+            Assert.False(file_tool.write_file(tmp.Path + "/none/b.bin", new byte[] { 7 }));
             Assert.Equal("made", file_tool.read_file_txt(tmp.Path + "/new.txt"));
 
             Assert.Equal("第一行\nsecond!", file_tool.read_file_txt(f));
