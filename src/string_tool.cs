@@ -146,7 +146,8 @@ namespace dranovex
             try
             {
                 //获取出生日期
-                string birthday = idNumber.Substring(6, 8).Insert(6, "-").Insert(4, "-");
+                // A 15-digit number holds the birth date as yyMMdd of the 1900s.
+                string birthday = (idNumber.Length == 15 ? "19" + idNumber.Substring(6, 6) : idNumber.Substring(6, 8)).Insert(6, "-").Insert(4, "-");
                 DateTime time;
                 // An impossible date such as a month of 13 fails to parse and yields an empty
                 // string instead of an exception.
@@ -482,8 +483,8 @@ namespace dranovex
                     ret = ret + ident;
                     int num2 = end - start;
                     ret += _json.Substring(start, num2);
-                    // Reading index i+1 throws when the last character is a comma.
-                    if (i <= chars.Length - 1 && (chars[i + 1] == '"' || chars[i + 1] == '}' || chars[i + 1] == ']'))
+                    // A comma as the last character has no next character to look at.
+                    if (i < chars.Length - 1 && (chars[i + 1] == '"' || chars[i + 1] == '}' || chars[i + 1] == ']'))
                     {
                         ret += "\n";
                     }

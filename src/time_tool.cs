@@ -10,8 +10,8 @@ namespace dranovex
     public class time_tool
     {
         /// <summary>
-        /// Shared counter for get_next_number; it is static and updated without locking, so all
-        /// callers share one sequence.
+        /// Shared counter for get_next_number; it is static and updated by one thread at a time,
+        /// so all callers share one sequence.
         /// </summary>
         static int next_num = 0;
 
@@ -34,14 +34,13 @@ namespace dranovex
         }
 
         /// <summary>
-        /// Builds an HTTP-style date string from the local clock although it is labelled GMT;
-        /// hours, minutes, seconds and day are not zero-padded, so 9:05:03 on the 4th gives "Thu, 4
-        /// Jan 2024 9:5:3 GMT".
+        /// Builds an HTTP date string from the UTC clock; day, hours, minutes and seconds are
+        /// zero-padded, so 9:05:03 UTC on the 4th gives "Thu, 04 Jan 2024 09:05:03 GMT".
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string http_date()
         {
-            DateTime RightNow = DateTime.Now;
+            DateTime RightNow = DateTime.UtcNow;
 
             // DayOfWeek counts from Sunday as 0, so any value past 5 falls through to "Sat".
             int Dn = (int)RightNow.DayOfWeek;
@@ -92,7 +91,7 @@ namespace dranovex
             int Dy = RightNow.Day;
             int Yr = RightNow.Year;
 
-            string _out = string.Format("{0}, {1} {2} {3} {4}:{5}:{6} GMT", DName, Dy, MName, Yr, RightNow.Hour, RightNow.Minute, RightNow.Second);
+            string _out = string.Format("{0}, {1:00} {2} {3} {4:00}:{5:00}:{6:00} GMT", DName, Dy, MName, Yr, RightNow.Hour, RightNow.Minute, RightNow.Second);
             return _out;
         }
 
@@ -233,7 +232,7 @@ namespace dranovex
 
         /// <summary>
         /// Splits milliseconds into hours, minutes, seconds and a remainder; 3723456 ms gives
-        /// "01:02:03,456". The millisecond part is not padded, so 5 ms shows as ",5".
+        /// "01:02:03,456". The millisecond part is padded to three digits, so 5 ms shows as ",005".
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string get_time_str_by_ms(int _ms)
@@ -246,7 +245,7 @@ namespace dranovex
             int mm = total_ss / 60;
             total_ss -= mm * 60;
             int ss = total_ss;
-            string time_str = time_tool.get_time_double_str(hh) + ":" + time_tool.get_time_double_str(mm) + ":" + time_tool.get_time_double_str(ss) + "," + ms;
+            string time_str = time_tool.get_time_double_str(hh) + ":" + time_tool.get_time_double_str(mm) + ":" + time_tool.get_time_double_str(ss) + "," + ms.ToString("000");
             return time_str;
         }
 
@@ -270,7 +269,7 @@ namespace dranovex
         /// Wraps from 99999 back to 0, so the first value returned is 1 and after a wrap 0 appears
         /// once.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public static int get_next_number()
         {
             ++next_num;
@@ -363,13 +362,13 @@ namespace dranovex
         }
 
         /// <summary>
-        /// Milliseconds since 1970-01-01, counted from the local clock rather than UTC; one tick is
-        /// 100 ns, so dividing by 10000 gives milliseconds.
+        /// Milliseconds since 1970-01-01 UTC; one tick is 100 ns, so dividing by 10000 gives
+        /// milliseconds.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static long get_timets()
         {
-            long ticks = DateTime.Now.Ticks;
+            long ticks = DateTime.UtcNow.Ticks;
             DateTime date1 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
             long spanTick = (ticks - date1.Ticks) / (10000);
             return spanTick;

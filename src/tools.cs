@@ -94,10 +94,11 @@ namespace dranovex
                 string json = JsonConvert.SerializeObject(_obj);
                 json = json.Replace("\\\\", "\\\\\\\\");
                 json = json.Replace("/", "\\/");
-                FileStream fs = new FileStream(_fullpath, FileMode.Create);
-                byte[] bb = Encoding.Default.GetBytes(json);
-                fs.Write(bb, 0, bb.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(_fullpath, FileMode.Create))
+                {
+                    byte[] bb = Encoding.UTF8.GetBytes(json);
+                    fs.Write(bb, 0, bb.Length);
+                }
 
                 return true;
             }
@@ -165,10 +166,11 @@ namespace dranovex
                 string json = JsonConvert.SerializeObject(_obj);
                 json = json.Replace("\\\\", "\\\\\\\\");
                 json = json.Replace("/", "\\/");
-                FileStream fs = new FileStream(_fullpath, FileMode.Create);
-                byte[] bb = Encoding.UTF8.GetBytes(json);
-                fs.Write(bb, 0, bb.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(_fullpath, FileMode.Create))
+                {
+                    byte[] bb = Encoding.UTF8.GetBytes(json);
+                    fs.Write(bb, 0, bb.Length);
+                }
 
                 return true;
             }
@@ -215,13 +217,24 @@ namespace dranovex
             {
                 string json_string = file_tool.read_file_txt(_fullpath);
 
-                json_string = json_string.Replace("\\\\", "\\\\\\\\");
-                json_string = json_string.Replace("/", "\\/");
+                // Undoes the escaping of saveConfig and getObjJson: "\/" back to "/", then the
+                // doubled backslashes back to one pair.
+                json_string = json_string.Replace("\\/", "/");
+                json_string = json_string.Replace("\\\\\\\\", "\\\\");
                 return JsonConvert.DeserializeObject<T>(json_string);
             }
             catch (Exception e)
             {
-                return JsonConvert.DeserializeObject<T>("[]");
+                // A type that "[]" can fill comes back empty, any other type as null.
+                Console.WriteLine(e.Message + "\r\n" + e.StackTrace);
+                try
+                {
+                    return JsonConvert.DeserializeObject<T>("[]");
+                }
+                catch (Exception)
+                {
+                    return default(T);
+                }
             }
         }
 
@@ -238,13 +251,24 @@ namespace dranovex
             try
             {
                 string json_string = _json;
-                json_string = json_string.Replace("\\\\", "\\\\\\\\");
-                json_string = json_string.Replace("/", "\\/");
+                // Undoes the escaping of saveConfig and getObjJson: "\/" back to "/", then the
+                // doubled backslashes back to one pair.
+                json_string = json_string.Replace("\\/", "/");
+                json_string = json_string.Replace("\\\\\\\\", "\\\\");
                 return JsonConvert.DeserializeObject<T>(json_string);
             }
             catch (Exception e)
             {
-                return JsonConvert.DeserializeObject<T>("[]");
+                // A type that "[]" can fill comes back empty, any other type as null.
+                Console.WriteLine(e.Message + "\r\n" + e.StackTrace);
+                try
+                {
+                    return JsonConvert.DeserializeObject<T>("[]");
+                }
+                catch (Exception)
+                {
+                    return default(T);
+                }
             }
         }
 
@@ -259,8 +283,10 @@ namespace dranovex
         public static T readJsonConfigNotTryCatch<T>(string _json)
         {
             string json_string = _json;
-            json_string = json_string.Replace("\\\\", "\\\\\\\\");
-            json_string = json_string.Replace("/", "\\/");
+            // Undoes the escaping of saveConfig and getObjJson: "\/" back to "/", then the
+            // doubled backslashes back to one pair.
+            json_string = json_string.Replace("\\/", "/");
+            json_string = json_string.Replace("\\\\\\\\", "\\\\");
             return JsonConvert.DeserializeObject<T>(json_string);
         }
 
@@ -480,8 +506,6 @@ namespace dranovex
                     }
                     proc.StartInfo.WorkingDirectory = _workfolder;
                 }
-
-                proc.StartInfo.WorkingDirectory = fileinfo.Directory.FullName;
 
                 proc.StartInfo.FileName = _path;
                 proc.StartInfo.CreateNoWindow = false;
@@ -708,7 +732,7 @@ namespace dranovex
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Int16[] byte_to_short(byte[] _byte, int _offset, int _len)
         {
-            if (_byte.Length < 2 || _offset + 2 >= _byte.Length)//_offset 0, _offset + 1, _offset + 2
+            if (_byte.Length < 2 || _offset + 1 >= _byte.Length)//_offset 0, _offset + 1
             {
                 return new short[0];
             }
@@ -763,8 +787,7 @@ namespace dranovex
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Int64 get_timets()
         {
-            //系统时部相差8小时
-            long ts = DateTime.Now.Ticks;//当前时间戳
+            long ts = DateTime.UtcNow.Ticks;//当前时间戳
             System.DateTime ux = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
             long uxts = ux.Ticks;//UNIX时间戳
             return (ts - uxts) / 10000;
@@ -1146,12 +1169,16 @@ namespace dranovex
             }
         }
 
+        // One shared generator, so calls close together do not repeat a clock seed.
+        private static Random rd = new Random();
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static int getRandomNum(int _maxValue = 100)
         {
-            Random rd = new Random();
-
-            return rd.Next(_maxValue);
+            lock (rd)
+            {
+                return rd.Next(_maxValue);
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1317,7 +1344,7 @@ namespace dranovex
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static double max(double[] _b)
         {
-            double ret = -999990;
+            double ret = double.MinValue;
             for (int i = 0; i < _b.Length; i++)
             {
                 ret = Math.Max(ret, _b[i]);
@@ -1328,7 +1355,7 @@ namespace dranovex
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static double min(double[] _b)
         {
-            double ret = 99999;
+            double ret = double.MaxValue;
             for (int i = 0; i < _b.Length; i++)
             {
                 ret = Math.Min(ret, _b[i]);
