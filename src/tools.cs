@@ -397,7 +397,7 @@ namespace dranovex
         /// <param name="?"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static void start_exec_wait_and_hide(string _path, string _parame = "", string _workFolder = "")
+        public static bool start_exec_wait_and_hide(string _path, string _parame = "", string _workFolder = "")
         {
             try
             {
@@ -431,9 +431,12 @@ namespace dranovex
                 proc.StartInfo.Arguments = _parame == null ? "" : _parame.Trim();
                 proc.Start();
                 proc.WaitForExit();
+                return true;
             }
             catch (Exception e)
             {
+                // A program that could not be started gives false.
+                return false;
             }
         }
 
@@ -443,7 +446,7 @@ namespace dranovex
         /// <param name="?"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static void start_exec_wait(string _path, string _parame = "", string _workFolder = "")
+        public static bool start_exec_wait(string _path, string _parame = "", string _workFolder = "")
         {
             try
             {
@@ -471,9 +474,12 @@ namespace dranovex
                 proc.StartInfo.Arguments = _parame == null ? "" : _parame.Trim();
                 proc.Start();
                 proc.WaitForExit();
+                return true;
             }
             catch (Exception e)
             {
+                // A program that could not be started gives false.
+                return false;
             }
         }
 
