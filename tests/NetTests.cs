@@ -233,13 +233,30 @@ public class NetTests
             Assert.True(overriding.Received.TryTake(out text, 5000));
             Assert.Equal("中文", text);
             overriding.stop_client_socket();
+
+            // When the peer closes, the next start_conn_server connects again.
+            new Thread(() => listener.AcceptTcpClient().Close()) { IsBackground = true }.Start();
+            Assert.True(client.start_conn_server("127.0.0.1", port));
+            for (int i = 0; i < 500 && client.g_chat_is_conn_server; i++)
+            {
+                Thread.Sleep(10);
+            }
+            Echo(listener);
+            Assert.True(client.start_conn_server("127.0.0.1", port));
+            Assert.True(client.send_message(Encoding.UTF8.GetBytes("again")));
+            Assert.True(received.TryTake(out text, 5000));
+            Assert.Equal("again", text);
+            client.stop_client_socket();
         }
         finally
         {
             listener.Stop();
         }
 
-        Assert.False(new tcp_socket_client().start_conn_server("127.0.0.1", FreePort()));
+        // A refused connect closes its socket.
+        tcp_socket_client refused = new tcp_socket_client();
+        Assert.False(refused.start_conn_server("127.0.0.1", FreePort()));
+        Assert.Throws<ObjectDisposedException>(() => refused.g_client_socket.Available);
     }
 
     [Fact]
@@ -248,5 +265,13 @@ public class NetTests
         ping_tool ping = new ping_tool();
         Assert.True(ping.PingHost("127.0.0.1"));
         Assert.False(ping.PingHost("no-such-host.invalid"));
+
+        // Each ping closes its raw socket.
+        int open = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+        for (int i = 0; i < 20; i++)
+        {
+            ping.PingHost("127.0.0.1");
+        }
+        Assert.InRange(Directory.GetFileSystemEntries("/proc/self/fd").Length, 0, open + 5);
     }
 }

@@ -507,10 +507,9 @@ namespace dranovex.http
             {
                 foreach (string s in _http_head.Keys)
                 {
-                    // Only the exact lowercase key "content-type" goes to the ContentType
-                    // property. Any other spelling goes through Headers.Add, which throws
-                    // ArgumentException for that restricted header.
-                    if ("content-type".Equals(s))
+                    // The key "content-type", in any case, goes to the ContentType property,
+                    // because Headers.Add throws ArgumentException for that restricted header.
+                    if ("content-type".Equals(s.ToLower()))
                     {
                         request.ContentType = _http_head[s];
                     }

@@ -47,27 +47,34 @@ namespace dranovex.tcp
                 // Uses the field g_timeout_ms, 5000 by default, not the _timeout_ms argument,
                 // which only bounds the connect wait.
                 g_client_socket.SendTimeout = g_timeout_ms;
-                g_client_socket.BeginConnect(_ip, _port, new AsyncCallback(_conn_cb), null);
+                g_client_socket.BeginConnect(_ip, _port, new AsyncCallback(_conn_cb), g_client_socket);
                 // A false result means the connect timed out; a true one only means the callback
-                // ran, so m_is_conncted still has to be checked.
+                // ran, so m_is_conncted still has to be checked. A failed attempt closes its
+                // socket, which also ends a connect that is still pending.
                 if (timeoutObject.WaitOne(_timeout_ms, false))
                 {
                     if (!m_is_conncted)
                     {
+                        g_client_socket.Close();
                         return false;
                     }
                 }
                 else
                 {
+                    g_client_socket.Close();
                     return false;
                 }
 
                 if (!g_client_socket.Connected)
                 {
+                    g_client_socket.Close();
                     return false;
                 }
                 g_chat_is_conn_server = true;
 
+                // A receive loop that ended when the peer closed is marked stopped, so that
+                // start_thread starts a new one.
+                stop_thread();
                 // Must be set before start_thread, because the receive loop exits straight away
                 // while it is false.
                 m_cb_stop = true;
@@ -79,12 +86,21 @@ namespace dranovex.tcp
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                if (g_client_socket != null)
+                {
+                    g_client_socket.Close();
+                }
                 return false;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         void _conn_cb(IAsyncResult result)
         {
+            // The late callback of an attempt that was given up signals no later attempt.
+            if (result.AsyncState != g_client_socket)
+            {
+                return;
+            }
 
             try
             {
@@ -176,6 +192,8 @@ namespace dranovex.tcp
                     Console.WriteLine(ex.Message);
                 }
             }
+            // The connection is over, so the next start_conn_server connects again.
+            g_chat_is_conn_server = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

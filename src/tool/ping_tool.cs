@@ -18,13 +18,14 @@ namespace dranovex.tool
          [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool PingHost(string host)
         {
+            Socket socket = null;
             try
             {
                 IPHostEntry hostEntry;
                 int nBytes = 0, dwStart = 0, dwStop = 0;
                 // A raw ICMP socket usually needs administrator rights; when creation fails,
                 // control goes to the outer catch and the method returns false.
-                Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Raw, ProtocolType.Icmp);
+                socket = new Socket(AddressFamily.InterNetwork, SocketType.Raw, ProtocolType.Icmp);
                 socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 1000);
                 socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 1000);
                 try
@@ -112,7 +113,11 @@ namespace dranovex.tool
                     {
                         return false;
                     }
-                    if (nBytes > 0)
+                    // The raw socket sees every ICMP packet, so only an echo reply (type 0) from the
+                    // destination that carries this request's identifier counts.
+                    int ipHeader = (rebuf[0] & 0x0F) * 4;
+                    if (nBytes >= ipHeader + 8 && rebuf[ipHeader] == 0 && BitConverter.ToUInt16(rebuf, ipHeader + 4) == icmpPacket.Identifier
+                        && ((IPEndPoint)senderRemote).Address.Equals(destination.Address))
                     {
                         dwStart = Environment.TickCount;
                         return true;
@@ -131,6 +136,14 @@ namespace dranovex.tool
                 log.log_tool.add_log(ex.Message + "\n" + ex.StackTrace);
                 Console.WriteLine(ex.Message);
                 return false;
+            }
+            finally
+            {
+                // Every way out closes the socket.
+                if (socket != null)
+                {
+                    socket.Close();
+                }
             }
         }
         //
