@@ -191,21 +191,27 @@ namespace dranovex
 					{
 						Q[r, j] = A[r, j];
 					}
-					for (int i = 0; i <= j; i++)
+					// The parts along the earlier columns of Q are taken out.
+					for (int i = 0; i < j; i++)
 					{
 						for (int r = 0; r < n; r++)
 						{
 							R[i, j] += Q[r, i] * Q[r, j];
 						}
-						if (i == j)
-						{
-							R[j, j] = Math.Sqrt(R[j, j]);
-						}
 						for (int r = 0; r < n; r++)
 						{
-							// A column that is all zero leaves a zero column of Q and a zero row of R.
-							Q[r, j] = (i < j) ? Q[r, j] - R[i, j] * Q[r, i] : (R[j, j] == 0 ? 0 : Q[r, j] / R[j, j]);
+							Q[r, j] -= R[i, j] * Q[r, i];
 						}
+					}
+					for (int r = 0; r < n; r++)
+					{
+						R[j, j] += Q[r, j] * Q[r, j];
+					}
+					R[j, j] = Math.Sqrt(R[j, j]);
+					for (int r = 0; r < n; r++)
+					{
+						// A column that is all zero leaves a zero column of Q and a zero row of R.
+						Q[r, j] = R[j, j] == 0 ? 0 : Q[r, j] / R[j, j];
 					}
 				}
 				A = Multiply(R, Q);
@@ -216,7 +222,10 @@ namespace dranovex
 					for (int j = 0; j < n; j++)
 					{
 						largest = Math.Max(largest, Math.Abs(A[i, j]));
-						below = (i > j) ? Math.Max(below, Math.Abs(A[i, j])) : below;
+						if (i > j)
+						{
+							below = Math.Max(below, Math.Abs(A[i, j]));
+						}
 					}
 				}
 				if (below <= largest * 1e-15)
