@@ -18,25 +18,25 @@ namespace dranovex
         private class MyCheckField
         {
             private int key_;
-            private int key_info;
+            private int index_;
             public int key
             {
                 [MethodImpl(MethodImplOptions.NoInlining)]
-                get { return (int)key_; }
+                get { return key_; }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set { key_ = value; }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void setIndex(int _inf)
+            public void setIndex(int _index)
             {
-                key_info = (int)_inf;
+                index_ = _index;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int getIndex()
             {
-                return (int)key_info;
+                return index_;
 
             }
         }
@@ -102,33 +102,33 @@ namespace dranovex
             // Checks each public field of _obj whose name matches a property of T, ignoring case,
             // against the rules in its control's Tag. Returns false at the first failing field,
             // and true when all matched fields pass or nothing matches. _obj must not be null.
-            Type diyType = _obj.GetType();
-            PropertyInfo[] td = typeof(T).GetProperties();
-            List<MyCheckField> tdkeys = toKeys(td);
-            FieldInfo[] sb = diyType.GetFields();
-            List<MyCheckField> raiskeys = toKeys(sb);
-            for (int i = 0; i < raiskeys.Count; i++)
+            Type objType = _obj.GetType();
+            PropertyInfo[] props = typeof(T).GetProperties();
+            List<MyCheckField> propKeys = toKeys(props);
+            FieldInfo[] fields = objType.GetFields();
+            List<MyCheckField> fieldKeys = toKeys(fields);
+            for (int i = 0; i < fieldKeys.Count; i++)
             {
-                for (int j = 0; j < tdkeys.Count; j++)
+                for (int j = 0; j < propKeys.Count; j++)
                 {
                     // A matched property is removed, so it serves at most one field. The outer
                     // loop ends early once every property has been matched.
-                    if (tdkeys[j].key == raiskeys[i].key)
+                    if (propKeys[j].key == fieldKeys[i].key)
                     {
-                        Type raistype = sb[raiskeys[i].getIndex()].FieldType;
-                        object val = sb[raiskeys[i].getIndex()].GetValue(_obj);
-                        if (!getControlTag(raistype, val, _is_alert))
+                        Type fieldType = fields[fieldKeys[i].getIndex()].FieldType;
+                        object val = fields[fieldKeys[i].getIndex()].GetValue(_obj);
+                        if (!getControlTag(fieldType, val, _is_alert))
                         {
                             return false;
                         }
-                        tdkeys.RemoveAt(j);
+                        propKeys.RemoveAt(j);
                         j--;
                         break;
 
                     }
                 }
 
-                if (tdkeys.Count <= 0)
+                if (propKeys.Count <= 0)
                 {
                     break;
                 }
@@ -174,7 +174,7 @@ namespace dranovex
 
             try
             {
-                if (stags != null && !"".Equals(stags.ToString()))
+                if (stags != null && !"".Equals(stags))
                 {
                     // Tags are separated by semicolons without spaces and compared ignoring case,
                     // so "notnull;IP" applies both checks; unknown tags are skipped.
