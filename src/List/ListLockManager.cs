@@ -88,7 +88,6 @@ namespace dranovex.List
         /// </summary>
         public virtual int getbeanid_by_bean_to_hash(T _t)
         {
-            "".GetHashCode();
             if (_t == null)
             {
                 return -1;
@@ -307,14 +306,14 @@ namespace dranovex.List
                         // does not rule the entry out.
                         if (_list[i].name.Equals(plist[j].Name))
                         {
-                            ListLockSelect jj = _list[i];
+                            ListLockSelect select = _list[i];
                             object _val = plist[j].GetValue(obj, null);
                             if (_val != null)
                             {
                                 string _str = _val.ToString();
                                 // Values are compared as text, so an int 5 matches the string "5";
                                 // a null condition value does not match a field that has a value.
-                                if (jj.value == null || !_str.Equals(jj.value.ToString()))
+                                if (select.value == null || !_str.Equals(select.value.ToString()))
                                 {
                                     ret = false;
                                     break;
