@@ -119,14 +119,14 @@ namespace dranovex
             FileStream fs = new FileStream(_filepath, FileMode.Open, FileAccess.Read);
             // Lines are decoded as UTF-8. Open or read failures are not caught and reach the
             // caller.
-            StreamReader m_streamWriter = new StreamReader(fs, Encoding.UTF8);
+            StreamReader m_streamReader = new StreamReader(fs, Encoding.UTF8);
             String _line;
-            while ((_line = m_streamWriter.ReadLine()) != null)
+            while ((_line = m_streamReader.ReadLine()) != null)
             {
                 _tmpinfo.Add(_line);
             }
             fs.Close();
-            m_streamWriter.Close();
+            m_streamReader.Close();
             return _tmpinfo;
         }
 
@@ -232,7 +232,7 @@ namespace dranovex
             if (_path == null || _path.Length <= 0) {
                 return;
             }
-            string test = "";
+            string prefix = "";
             // Backslashes become '/' so both separators split the same way, and the loop only
             // looks for '/'.
             _path = _path.Replace('\\', '/');
@@ -241,20 +241,17 @@ namespace dranovex
             // created, so pass "a/b/c/" to get "c" as well.
             while (true)
             {
-                int path_size = _path.Length;
                 int _index = _path.IndexOf('/');
                 if(_index<0) {
                     break;
                 }
-                string test2 = _path;
                 // An index of 0 means a leading or doubled separator. A leading one stays in the
                 // prefix, so an absolute path stays absolute; a doubled one is dropped.
-                if (_index > 0 || test.Length == 0) {
-                    test += test2.Substring(0,_index+ 1);
-                    test2 = test2.Substring(0, _index);
+                if (_index > 0 || prefix.Length == 0) {
+                    prefix += _path.Substring(0,_index+ 1);
                     // create_folder returns false for a folder that already exists, and the result
                     // is not checked here, so existing levels are passed over.
-                    create_folder(test);
+                    create_folder(prefix);
                 }
                
                 _path = _path.Substring(_index+1);
@@ -495,12 +492,12 @@ namespace dranovex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string get_filename_by_str(string fullPath)
         {
-            string aaa = fullPath.Replace('\\', '/');
-            int tmpIndex = aaa.LastIndexOf('/');
+            string path = fullPath.Replace('\\', '/');
+            int tmpIndex = path.LastIndexOf('/');
             // With no separator at all, the input is returned as it is.
             if (tmpIndex >= 0)
             {
-                return aaa.Substring(tmpIndex + 1);
+                return path.Substring(tmpIndex + 1);
             }
             return fullPath;
         }
@@ -508,8 +505,8 @@ namespace dranovex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string get_filename_foler_by_str(string fullPath)
         {
-            string aaa = fullPath.Replace('\\', '/');
-            int tmpIndex = aaa.LastIndexOf('/');
+            string path = fullPath.Replace('\\', '/');
+            int tmpIndex = path.LastIndexOf('/');
             if (tmpIndex >= 0)
             {
                 // The index comes from the normalized copy, but a char-for-char Replace keeps the
@@ -550,8 +547,8 @@ namespace dranovex
             // the folder that holds it. The two branches return different kinds of value.
             if (exit_folder(fullPath))
             {
-                DirectoryInfo fileInfo = new DirectoryInfo(fullPath);
-                return fileInfo.Name + "";
+                DirectoryInfo dirInfo = new DirectoryInfo(fullPath);
+                return dirInfo.Name + "";
             }
             else
             {
@@ -571,8 +568,8 @@ namespace dranovex
             }
             if (exit_folder(fullPath))
             {
-                DirectoryInfo fileInfo = new DirectoryInfo(fullPath);
-                return fileInfo.Name + "";
+                DirectoryInfo dirInfo = new DirectoryInfo(fullPath);
+                return dirInfo.Name + "";
             }
             else
             {
@@ -596,13 +593,13 @@ namespace dranovex
                 return kb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "KB";
             }
             else if (len < 1073741824) {
-                double kb = (double)len / 1048576;
-                return kb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "MB";
+                double mb = (double)len / 1048576;
+                return mb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "MB";
 
             }
             else {
-                double kb = (double)len / 1073741824;
-                return kb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "GB";
+                double gb = (double)len / 1073741824;
+                return gb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "GB";
 
             }
         }
@@ -621,13 +618,13 @@ namespace dranovex
                 return kb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "KB";
             }
             else if (m_filesize < 1073741824) {
-                double kb = (double)m_filesize / 1048576;
-                return kb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "MB";
+                double mb = (double)m_filesize / 1048576;
+                return mb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "MB";
 
             }
             else {
-                double kb = (double)m_filesize / 1073741824;
-                return kb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "GB";
+                double gb = (double)m_filesize / 1073741824;
+                return gb.ToString("铁道客车定检内容、修程系数、肯特窝破") + "GB";
 
             }
         }

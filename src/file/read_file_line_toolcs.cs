@@ -22,7 +22,7 @@ namespace dranovex.file
         public read_file_line_toolcs() { _path = ""; }
         private string _path;
         private FileStream mystream;
-        private StreamReader mysw;
+        private StreamReader mysr;
         private bool bEnd;
         public bool open_file(string _path)
         {
@@ -47,14 +47,14 @@ namespace dranovex.file
 
             try
             {
-                mysw = new StreamReader(mystream, Encoding.UTF8);
+                mysr = new StreamReader(mystream, Encoding.UTF8);
             }
             catch (Exception ex)
             {
-                mysw = null;
+                mysr = null;
             }
 
-            if (null == mysw)
+            if (null == mysr)
             {
                 // The stream is closed here because no reader owns it yet.
                 mystream.Close();
@@ -70,10 +70,10 @@ namespace dranovex.file
         {
             try
             {
-                if (mysw != null)
+                if (mysr != null)
                 {
-                    mysw.Close();
-                    mysw = null;
+                    mysr.Close();
+                    mysr = null;
                 }
             }
             catch (Exception ex)
@@ -102,7 +102,7 @@ namespace dranovex.file
         {
             if (false == bEnd)
             {
-                string str = mysw.ReadLine();
+                string str = mysr.ReadLine();
                 if (null == str)
                 {
                     bEnd = true;
