@@ -380,8 +380,8 @@ namespace dranovex
         public static bool low_check_str(string _str)
         {
             //低级管制： \x00-\x08\x0b-\x0c\x0e-\x1f
-            System.Text.RegularExpressions.Regex a = new System.Text.RegularExpressions.Regex(@"[\x00-\x08\x0b-\x0c\x0e-\x1f]");
-            System.Text.RegularExpressions.Match m = a.Match(_str);
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"[\x00-\x08\x0b-\x0c\x0e-\x1f]");
+            System.Text.RegularExpressions.Match m = regex.Match(_str);
 
             //判断是否有低级字符
             if (!m.Success)
@@ -399,8 +399,8 @@ namespace dranovex
         public static bool check_only_exit_chain_str(string _str)
         {
             //判断是否是单纯的汉字、英文或数字
-            System.Text.RegularExpressions.Regex a = new System.Text.RegularExpressions.Regex(@"^[a-zA-Z\n\r\t]+$|^[0-9]+$|^[\u4e00-\u9fa5]+$");
-            System.Text.RegularExpressions.Match m = a.Match(_str);
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^[a-zA-Z\n\r\t]+$|^[0-9]+$|^[\u4e00-\u9fa5]+$");
+            System.Text.RegularExpressions.Match m = regex.Match(_str);
 
             if (!m.Success)
             {
@@ -417,8 +417,8 @@ namespace dranovex
         public static bool high_check_str(string _str)
         {
             //禁止的字符集
-            System.Text.RegularExpressions.Regex a = new System.Text.RegularExpressions.Regex(@"[^ `~!@#$%^&()_=+|{};':/.,\[\]\-A-Za-z0-9-\t\r\n]");
-            System.Text.RegularExpressions.Match m = a.Match(_str);
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"[^ `~!@#$%^&()_=+|{};':/.,\[\]\-A-Za-z0-9-\t\r\n]");
+            System.Text.RegularExpressions.Match m = regex.Match(_str);
 
             //判断是否有禁止字符
             if (!m.Success)
@@ -481,8 +481,7 @@ namespace dranovex
                 if (chars[i] == ',')
                 {
                     ret = ret + ident;
-                    int num2 = end - start;
-                    ret += _json.Substring(start, num2);
+                    ret += _json.Substring(start, end - start);
                     // A comma as the last character has no next character to look at.
                     if (i < chars.Length - 1 && (chars[i + 1] == '"' || chars[i + 1] == '}' || chars[i + 1] == ']'))
                     {
@@ -491,14 +490,14 @@ namespace dranovex
                 }
                 else
                 {
-                    int num3 = end - start;
+                    int len = end - start;
                     // The structural character itself is excluded here and appended separately
                     // below.
-                    num3--;
-                    if (num3 > 0)
+                    len--;
+                    if (len > 0)
                     {
                         ret = ret + ident;
-                        ret += _json.Substring(start, num3);
+                        ret += _json.Substring(start, len);
                     }
                     if (i > 0)
                     {
@@ -568,8 +567,7 @@ namespace dranovex
                         {
                             is_next_right = false;
                             ret = ret + ident;
-                            int num2 = end - start;
-                            ret += _xml.Substring(start, num2);
+                            ret += _xml.Substring(start, end - start);
                             ret += "\n";
                             start = end;
                         }
