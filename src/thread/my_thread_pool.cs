@@ -48,7 +48,7 @@ namespace dranovex.thread
         private void wait_all_start() {
 
             while (  true ) {
-                bool brea = true;
+                bool done = true;
                 for (int i = 0; i < g_my_thread_pool.Length; i++) {
 
 
@@ -56,11 +56,11 @@ namespace dranovex.thread
                     if ( !g_my_thread_pool[i].come_thread ) 
                     {
                         
-                        brea = false; break;
+                        done = false; break;
                     }
                 }
 
-                if ( brea ) 
+                if ( done ) 
                 {
                     break;
                 }
@@ -100,20 +100,20 @@ namespace dranovex.thread
             // once.
             while (true)
             {
-                bool brea = true;
+                bool done = true;
                 for (int i = 0; i < _num; i++)
                 {
                     if (g_my_thread_pool[i].g_is_out_thread)
                     {
                         
                         
-                        brea = false; break;
+                        done = false; break;
                     }
 
                     
                 }
 
-                if (brea) { break; }
+                if (done) { break; }
 
 
                 Thread.Sleep(10);
@@ -143,16 +143,16 @@ namespace dranovex.thread
 
             while (true)
             {
-                bool brea = true;
+                bool done = true;
                 for (int i = 0; i < g_my_thread_pool.Length; i++)
                 {
                     if (!g_my_thread_pool[i].g_is_out_thread)
                     {
-                        brea = false; break;
+                        done = false; break;
                     }
                 }
 
-                if (brea) { break; }
+                if (done) { break; }
 
 
                 Thread.Sleep(10);
