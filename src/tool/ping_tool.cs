@@ -38,12 +38,12 @@ namespace dranovex.tool
                 }
                 // 创建目标节点.
                 IPEndPoint destination = new IPEndPoint(hostEntry.AddressList[0], 0);
-                EndPoint dest = (EndPoint)destination;
+                EndPoint dest = destination;
                 // 获取主机IP地址。
                 hostEntry = Dns.GetHostByName(Dns.GetHostName());
                 // 创建最近的节点.
                 IPEndPoint sender = new IPEndPoint(hostEntry.AddressList[0], 0);
-                EndPoint senderRemote = (EndPoint)sender;
+                EndPoint senderRemote = sender;
                 int PingSize = 0;
                 // 创建ICMP 数据包
                 IcmpPacket icmpPacket = new IcmpPacket();
@@ -85,8 +85,7 @@ namespace dranovex.tool
                     intCheckSum[i1] = BitConverter.ToUInt16(buffer, i2);
                     i2 += 2;
                 }
-                UInt16 u_int32_t = checksum(intCheckSum, intCeilCheckSum);
-                icmpPacket.CheckSum = u_int32_t;
+                icmpPacket.CheckSum = checksum(intCheckSum, intCeilCheckSum);
                 // 现在生成一个带校验和的包.
                 Byte[] sendbuf = new Byte[PingSize];
                 // The packet is serialized again now that the computed checksum is in place.
@@ -201,7 +200,7 @@ namespace dranovex.tool
             }
             // Folds the carries back into the low 16 bits twice, then takes the one's complement,
             // as the Internet checksum requires.
-            cksum = (cksum >> 16) + (cksum & '\uffff');
+            cksum = (cksum >> 16) + (cksum & 0xFFFF);
             cksum += (cksum >> 16);
             return (UInt16)(~cksum);
         }
