@@ -230,17 +230,17 @@ namespace dranovex
                 while (true)
                 {
 
-                    byte[] _cost = new byte[1024];
-                    int _readSize = sr.Read(_cost, 0, _cost.Length);
+                    byte[] _buf = new byte[1024];
+                    int _readSize = sr.Read(_buf, 0, _buf.Length);
 
                     if (_readSize <= 0)
                     {
                         break;
                     }
 
-                    add128(_cost, _readSize);
+                    add128(_buf, _readSize);
 
-                    saveTo.Write(_cost, 0, _readSize);
+                    saveTo.Write(_buf, 0, _readSize);
                     _filesize = _filesize - _readSize;
                 }
                 sr.Close();
@@ -258,9 +258,9 @@ namespace dranovex
             {
                 try
                 {
-                    byte[] _cost = new byte[_filesize];
-                    add128(_cost, _cost.Length);
-                    saveTo.Write(_cost, 0, _cost.Length);
+                    byte[] _buf = new byte[_filesize];
+                    add128(_buf, _buf.Length);
+                    saveTo.Write(_buf, 0, _buf.Length);
                     saveTo.Flush();
                 }
                 catch (Exception e)
@@ -412,8 +412,8 @@ namespace dranovex
 
 
 
-            byte[] fivenumBytes = new byte[4];
-            int _read_size = read.Read(fivenumBytes, 0, 4);//读4
+            byte[] lengthBytes = new byte[4];
+            int _read_size = read.Read(lengthBytes, 0, 4);//读4
             if (_read_size < 4)
             {
                 g_last_error_msg = "read bytes is not five";
@@ -421,7 +421,7 @@ namespace dranovex
             }
             else
             {
-                int _json_head_length = tools.byte_to_int(fivenumBytes);
+                int _json_head_length = tools.byte_to_int(lengthBytes);
                 if (_json_head_length <= 5 || _json_head_length > 1024)
                 {
                     g_last_error_msg = "文件格式不合法0";
@@ -467,8 +467,8 @@ namespace dranovex
                     read.Seek(_head_info.chunksize, SeekOrigin.Current);//跳过混淆字节
 
 
-                    fivenumBytes = new byte[4];
-                    _read_size = read.Read(fivenumBytes, 0, 4);//读4
+                    lengthBytes = new byte[4];
+                    _read_size = read.Read(lengthBytes, 0, 4);//读4
                     if (_read_size < 4)
                     {
                         g_last_error_msg = "read bytes is not five";
@@ -476,7 +476,7 @@ namespace dranovex
                     }
                     else
                     {
-                        int _json_file_chunk_length = tools.byte_to_int(fivenumBytes);
+                        int _json_file_chunk_length = tools.byte_to_int(lengthBytes);
 
                         if (_json_file_chunk_length <= 5)
                         {
@@ -781,8 +781,8 @@ namespace dranovex
             {
                 int _need_read = (_size > 1024) ? 1024 : (int)_size;
                 //读文件数据块，解密数据块，减去消耗的字节流
-                byte[] _blocksize = new byte[_need_read];
-                int _act_read = _read.Read(_blocksize, 0, _need_read);
+                byte[] _block = new byte[_need_read];
+                int _act_read = _read.Read(_block, 0, _need_read);
 
                 if (_act_read <= 0)
                 {
@@ -800,9 +800,9 @@ namespace dranovex
                 }
                 _size -= _act_read;
 
-                sub128(_blocksize, _act_read);
+                sub128(_block, _act_read);
 
-                _decodeFile.Write(_blocksize, 0, _act_read);
+                _decodeFile.Write(_block, 0, _act_read);
             }
 
             try
@@ -826,12 +826,12 @@ namespace dranovex
         {
             Int64 _size = _fileBean.size;
 
-            byte[] _blocksize = new byte[_size];
+            byte[] _block = new byte[_size];
             int _completed = 0;
             
             while (_size > 0)
             {
-                int _act_read = _read.Read(_blocksize, _completed, (int)_size);
+                int _act_read = _read.Read(_block, _completed, (int)_size);
                 if (_act_read <= 0)
                 {
                     break;
@@ -839,13 +839,13 @@ namespace dranovex
                 _size -= _act_read;
                 _completed += _act_read;
             }
-            sub128(_blocksize, (int)_size);
+            sub128(_block, (int)_size);
                         
             
             
 
             FileMemory _out = new FileMemory();
-            _out.fileStream = _blocksize;
+            _out.fileStream = _block;
             _out.filebean=_fileBean;
             
             return _out;
