@@ -35,9 +35,9 @@ namespace dranovex.cache
         {
             // Copies the first _b_size bytes into a new array of the new size; _b_size must not
             // exceed either length.
-            byte[] n_H = new byte[_newB_size];
-            System.Buffer.BlockCopy(_b, 0, n_H, 0, _b_size);
-            return n_H;
+            byte[] newB = new byte[_newB_size];
+            System.Buffer.BlockCopy(_b, 0, newB, 0, _b_size);
+            return newB;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
