@@ -460,7 +460,6 @@ namespace dranovex.http
                 ver_Request.Method = "GET";
                 ver_Request.Timeout = timeout;
                 ver_Request.AllowWriteStreamBuffering = true;
-                ver_Request.AllowWriteStreamBuffering = true;
                 // A GET carries no body, so this content type only adds a header.
                 ver_Request.ContentType = "application/x-www-form-urlencoded";
 
@@ -591,7 +590,6 @@ namespace dranovex.http
                 ver_Request.Method = "GET";
                 ver_Request.Timeout = timeout;
                 ver_Request.AllowWriteStreamBuffering = true;
-                ver_Request.AllowWriteStreamBuffering = true;
 
                 // Headers are applied after method and timeout. A "content-type" key only sets a
                 // header on this GET.
@@ -665,12 +663,12 @@ namespace dranovex.http
             string formdata = string.Format(boundaryStr2, "file", filename);
 
             byte[] formdataBytes = System.Text.Encoding.UTF8.GetBytes(formdata);
-            byte[] ss2 = System.Text.Encoding.ASCII.GetBytes("\r\n--" + timeStamp + "--\r\n");
+            byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + timeStamp + "--\r\n");
             // This must equal the bytes written below exactly, because write buffering is off and
             // the length goes out in the header. Trailer length is the stamp length plus 8. For
             // example, a 1000-byte file, a 120-byte UTF-8 part header and a 15-character stamp
             // give 1000 + 120 + 23 = 1143.
-            long length = fileStream.Length +  formdataBytes.Length + ss2.Length;
+            long length = fileStream.Length +  formdataBytes.Length + endBoundaryBytes.Length;
 
             WebRequest.ContentLength = length;
 
@@ -684,7 +682,7 @@ namespace dranovex.http
 
                 int readLength = r.Read(btArray, 0, bufferLength);  //读取文件
 
-                //（4）、发送数据
+                //发送数据
 
                 Stream postStream = WebRequest.GetRequestStream();
 
@@ -698,9 +696,9 @@ namespace dranovex.http
                     contentLength += readLength;
                     readLength = r.Read(btArray, 0, bufferLength);
                 }
-                postStream.Write(ss2, 0, ss2.Length);
+                postStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
 
-                //4.2请求完毕后关闭流
+                //请求完毕后关闭流
                 postStream.Close();
 
                 string retString = "";
