@@ -19,7 +19,7 @@ namespace dranovex.tcp
         public int g_timeout_ms;
 
         bool m_is_conncted;
-        Exception m_except1;
+        Exception m_exception;
         private ManualResetEvent timeoutObject;
         bool m_cb_stop;
         private socket_rec_handle m_rec_handle;
@@ -40,7 +40,7 @@ namespace dranovex.tcp
             // The event is reset before each attempt so that a signal left over from an earlier
             // connect cannot end the wait early.
             timeoutObject.Reset();
-            m_except1 = null;
+            m_exception = null;
             try
             {
                 g_client_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -117,7 +117,7 @@ namespace dranovex.tcp
             catch (Exception ex)
             {
                 m_is_conncted = false;
-                m_except1 = ex;
+                m_exception = ex;
             }
             finally
             {
