@@ -139,8 +139,6 @@ namespace dranovex
 
 			FieldInfo[] _fs = type_pls.GetFields();
 
-			PropertyInfo[] _ps = _list.GetType().GetProperties();
-
 			for (int i = 0; i < _fs.Length; i++)
 			{
 				string _name = _fs[i].Name;
