@@ -544,7 +544,7 @@ namespace dranovex
             {
                 try
                 {
-                    if (procs[i].MainModule.ModuleName.ToString().ToLower() == _processName)
+                    if (procs[i].MainModule.ModuleName.ToLower() == _processName)
                     {
                         return true;
                     }
@@ -569,7 +569,7 @@ namespace dranovex
             {
                 try
                 {
-                    if (procs[i].MainModule.ModuleName.ToString().ToLower().StartsWith(_processName))
+                    if (procs[i].MainModule.ModuleName.ToLower().StartsWith(_processName))
                     {
                         return true;
                     }
@@ -623,7 +623,7 @@ namespace dranovex
                 {
                     try
                     {
-                        if (procs[i].MainModule.ModuleName.ToString().ToLower() == _processName)
+                        if (procs[i].MainModule.ModuleName.ToLower() == _processName)
                         {
                             procs[i].Kill();
                             if (_waitOut)
@@ -716,13 +716,13 @@ namespace dranovex
             for (int i = 0; i < len; i++)
             {
                 int tmp = _byte[i] + _b[i];
-                if (tmp >= 32767)
+                if (tmp >= Int16.MaxValue)
                 {
-                    tmp = 32767;
+                    tmp = Int16.MaxValue;
                 }
-                else if (tmp <= -32768)
+                else if (tmp <= Int16.MinValue)
                 {
-                    tmp = -32768;
+                    tmp = Int16.MinValue;
                 }
                 _byte[i] = (Int16)tmp;
 
@@ -796,7 +796,7 @@ namespace dranovex
             long ts = DateTime.UtcNow.Ticks;//当前时间戳
             System.DateTime ux = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
             long uxts = ux.Ticks;//UNIX时间戳
-            return (ts - uxts) / 10000;
+            return (ts - uxts) / TimeSpan.TicksPerMillisecond;
         }
 
         /// <summary>
@@ -994,7 +994,7 @@ namespace dranovex
                 {
                     try
                     {
-                        string ss = procs[i].MainModule.FileName.ToString().ToLower();
+                        string ss = procs[i].MainModule.FileName.ToLower();
                         ss = ss.Replace("\\", "/");
                         ss = ss.Replace("\\\\", "/");
                         if (ss == _fullpath)
@@ -1060,7 +1060,7 @@ namespace dranovex
                 {
                     try
                     {
-                        if (procs[i].MainModule.ModuleName.ToString().ToLower() == _name.ToLower())
+                        if (procs[i].MainModule.ModuleName.ToLower() == _name.ToLower())
                         {
                             //如果参数不为空
                             if (_parame != null && _parame.Length > 0)
@@ -1102,7 +1102,7 @@ namespace dranovex
                 {
                     try
                     {
-                        if (procs[i].MainModule.ModuleName.ToString().ToLower() == _name.ToLower())
+                        if (procs[i].MainModule.ModuleName.ToLower() == _name.ToLower())
                         {
                             //如果参数不为空
                             if (_parame != null && _parame.Length > 0)
