@@ -314,7 +314,7 @@ namespace dranovex
         {
             // Uses the current culture's long time pattern, so the output layout depends on the
             // machine's settings.
-            return DateTime.Now.ToLongTimeString().ToString();
+            return DateTime.Now.ToLongTimeString();
         }
 
 
@@ -362,15 +362,14 @@ namespace dranovex
         }
 
         /// <summary>
-        /// Milliseconds since 1970-01-01 UTC; one tick is 100 ns, so dividing by 10000 gives
-        /// milliseconds.
+        /// Milliseconds since 1970-01-01 UTC; one tick is 100 ns.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static long get_timets()
         {
             long ticks = DateTime.UtcNow.Ticks;
             DateTime date1 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-            long spanTick = (ticks - date1.Ticks) / (10000);
+            long spanTick = (ticks - date1.Ticks) / TimeSpan.TicksPerMillisecond;
             return spanTick;
         }
 
