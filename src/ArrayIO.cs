@@ -15,8 +15,7 @@ namespace dranovex
 				Console.WriteLine("输入第" + (i + 1) + "个行向量：");
 				char b = ' ';
 				string intsr = Console.ReadLine();
-				string[] temparray = new string[m + 1];
-				 temparray = intsr.Split(b);
+				string[] temparray = intsr.Split(b);
 				for (int j = 0; j <= Array.GetUpperBound(1); j++)
 				{
 					Array[i, j] = Convert.ToDouble(temparray[j]);
@@ -267,7 +266,6 @@ namespace dranovex
 		//输出矩阵的行
 		public static double[] FunctionRow(double[,] A, int i)
 		{
-			int colnum = A.GetUpperBound(0);
 			int rownum = A.GetUpperBound(1) + 1;
 			double[] Rowi = new double[rownum];
 			for (int j = 0; j < rownum; j++)
@@ -353,59 +351,45 @@ namespace dranovex
 		#region//矩阵的1范数、2范数、∞范数（上面的Norm1、Norm2、NormInfinity这3个方法依然有用
 		public static double Norm1Colnum(double[,] array,int Colnum)
 		{
-			int Row = array.GetUpperBound(0) + 1;
-			
-			double[] temparray = new double[Row];
-			temparray = DivideArray.FunctionCol(array, Colnum);
+			double[] temparray = DivideArray.FunctionCol(array, Colnum);
 			return (Norm1(temparray));
 		}
 
 		public static double Norm1Row(double[,] array, int Row)
 		{
-			int cols = array.GetUpperBound(1) + 1;
-			double[] temparray = new double[cols];
-			temparray = DivideArray.FunctionRow(array, Row);
+			double[] temparray = DivideArray.FunctionRow(array, Row);
 			return (Norm1(temparray));
 		}
 
 		public static double Norm2Colnum(double[,] array, int Colnum)
 		{
-			int Row = array.GetUpperBound(0) + 1;
-			double[] temparray = new double[Row];
-			temparray = DivideArray.FunctionCol(array, Colnum);
+			double[] temparray = DivideArray.FunctionCol(array, Colnum);
 			return (Norm2(temparray));
 		}
 
 		public static double Norm2Row(double[,] array, int Row)
 		{
-			int cols = array.GetUpperBound(1) + 1;
-			double[] temparray = new double[cols];
-			temparray = DivideArray.FunctionRow(array, Row);
+			double[] temparray = DivideArray.FunctionRow(array, Row);
 			return (Norm2(temparray));
 		}
 
 		public static double NormInfinityColnum(double[,] array, int Colnum)
 		{
-			int Row = array.GetUpperBound(0) + 1;
-			double[] temparray = new double[Row];
-			temparray = DivideArray.FunctionCol(array, Colnum);
+			double[] temparray = DivideArray.FunctionCol(array, Colnum);
 			return (NormInfinity (temparray));
 		}
 
 		public static double NormInfinityRow(double[,] array, int Row)
 		{
-			int cols = array.GetUpperBound(1) + 1;
-			double[] temparray = new double[cols];
-			temparray = DivideArray.FunctionRow(array, Row);
+			double[] temparray = DivideArray.FunctionRow(array, Row);
 			return (NormInfinity(temparray));
 		}
 
 		public static double Norm1(double[,] array)
 		{
-			int rows = array.GetUpperBound(0) + 1;
 			int cols = array.GetUpperBound(1) + 1;
 			double nowmax = 0;
-			double[] temparray=new double[rows];
+			double[] temparray;
 			// This is the largest column sum of absolute values. For [[1, -2], [3, 4]], the
 			// columns give 4 and 6, so the result is 6.
 			for (int i = 0; i < cols; i++)
@@ -422,9 +406,8 @@ namespace dranovex
 		public static double NormInfinity(double[,] array)
 		{
 			int rows = array.GetUpperBound(0) + 1;
-			int cols = array.GetUpperBound(1) + 1;
 			double nowmax = 0;
-			double[] temparray = new double[cols];
+			double[] temparray;
 			// This is the largest row sum of absolute values. For [[1, -2], [3, 4]], the rows give
 			// 3 and 7, so the result is 7.
 			for (int i = 0; i < rows; i++)
@@ -440,17 +423,12 @@ namespace dranovex
 
 		public static double Norm2(double[,] array)
 		{
-			int rows = array.GetUpperBound(0) + 1;
-			int cols = array.GetUpperBound(1) + 1;
-			double[,] trianarray = new double[cols, rows];
-			double[,] temparray = new double[cols, cols];
 			double nowmax = 0;
-			double[] eigenvalue = new double[cols];
-			trianarray = CalculateArray.Transpose(array); //计算array的转置
+			double[,] trianarray = CalculateArray.Transpose(array); //计算array的转置
 			// AᵀA is square with the column count of the input, so the eigenvalues below can be
 			// found whatever shape the input has.
-			temparray = CalculateArray.Multiply(trianarray, array); //上面已定义了，当Array1参数错误时也会抛出异常
-			eigenvalue = CalculateArray.ArrayEigenvalue(temparray);//如果停在这里时，可通过监视temparray和eigenvalue看得效果
+			double[,] temparray = CalculateArray.Multiply(trianarray, array); //上面已定义了，当Array1参数错误时也会抛出异常
+			double[] eigenvalue = CalculateArray.ArrayEigenvalue(temparray);//如果停在这里时，可通过监视temparray和eigenvalue看得效果
 			for (int i = 0; i < eigenvalue.Length; i++)
 			{
 				if (nowmax < eigenvalue[i])
