@@ -435,12 +435,12 @@ namespace dranovex.List
 
             if (eventlist.Count > 0)
             {
-                int _in = getbeanid_by_bean_to_hash(_t);
+                int _new_id = getbeanid_by_bean_to_hash(_t);
                 for (int i = 0; i < eventlist.Count; i++)
                 {
-                    int _j = getbeanid_by_bean_to_hash(eventlist[i]);
+                    int _old_id = getbeanid_by_bean_to_hash(eventlist[i]);
                     // -1 is no usable key, so a bean without one replaces no entry.
-                    if (_in != -1 && _in == _j)
+                    if (_new_id != -1 && _new_id == _old_id)
                     {
                         eventlist[i] = _t;
 
