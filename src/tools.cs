@@ -994,10 +994,10 @@ namespace dranovex
                 {
                     try
                     {
-                        string ss = procs[i].MainModule.FileName.ToLower();
-                        ss = ss.Replace("\\", "/");
-                        ss = ss.Replace("\\\\", "/");
-                        if (ss == _fullpath)
+                        string path = procs[i].MainModule.FileName.ToLower();
+                        path = path.Replace("\\", "/");
+                        path = path.Replace("\\\\", "/");
+                        if (path == _fullpath)
                         {
                             //如果参数不为空
                             if (_parame != null && _parame.Length > 0)
