@@ -160,18 +160,18 @@ namespace dranovex.log
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string getFlagHead(string _flag)
         {
-            string str2 = "[";
-            str2 += _flag == null ? "" : _flag;
-            str2 += "]";
+            string head = "[";
+            head += _flag == null ? "" : _flag;
+            head += "]";
 
             // Pads the flag tag to ten characters, e.g. "_INFO_" becomes "[_INFO_]" plus two
             // spaces.
-            if (str2.Length < 10)
+            if (head.Length < 10)
             {
-                str2 = str2.PadRight(10, ' ');
+                head = head.PadRight(10, ' ');
             }
 
-            return str2;
+            return head;
         }
 
 
@@ -196,8 +196,7 @@ namespace dranovex.log
             // file.
             check_main_log_file(_module);
 
-            dranovex.file_tool.
-             write_app_file(getPathName(_module), str);
+            dranovex.file_tool.write_app_file(getPathName(_module), str);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void
@@ -233,8 +232,7 @@ namespace dranovex.log
             
             check_main_log_file(_module, _flag);
 
-            dranovex.file_tool.
-             write_app_file(getPathName(_module, _flag), str);
+            dranovex.file_tool.write_app_file(getPathName(_module, _flag), str);
         }
 
         //根据日志文件的建立时间删除n天之前的日志
@@ -294,14 +292,13 @@ namespace dranovex.log
             str += gs_main_log_file;
             str += "\r\n";
 
-            string str2 = dranovex.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
+            string line = dranovex.time_tool.get_date_yyyy_mm_dd_hh_mm_ss_fff();
 
-            str2 += getThreadID();
-            str2 += " ";
-            str2 += str;
-            str2 += "\r\n";
-            dranovex.file_tool.
-          write_app_file(getPathName(_module, _flag), str2);
+            line += getThreadID();
+            line += " ";
+            line += str;
+            line += "\r\n";
+            dranovex.file_tool.write_app_file(getPathName(_module, _flag), line);
         }
 
         static log_module()
